@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Racer : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class ScreenController : MonoBehaviour
+{
+    public ScreenController()
+    {
+    }
+
+    public virtual void ShowScreen(string screenName)
+    {
+        Debug.Log("Not implemented");
+    }
+}
