@@ -291,7 +291,7 @@ public class DisplayResults : MonoBehaviour
 
 	public void AddFriend()
 	{
-		GameState.AddFriend(((MultiplayerRace)GameState.currentRace).opponentPlayerId.ToString(), MultiplayerManager.Instance.networkPlayerName, addOnServer: true);
+		GameState.AddFriend(((MultiplayerRace)GameState.currentRace).opponentPlayerId.ToString(), MultiplayerManager.Instance.networkPlayerName, saveNow: true);
 		UIController.Instance.PopMessage("Friend added!");
 		CommunicationHandler.Instance.communicationClient.AddFriends(new string[] { ((MultiplayerRace)GameState.currentRace).opponentPlayerId.ToString() });
 		addFriendButton.SetActive(false);
@@ -318,7 +318,7 @@ public class DisplayResults : MonoBehaviour
 		if (GameState.currentRace.id + 2 < Race.CareerRaces.Length)
 		{
 			GameState.currentRace = Race.CareerRaces[GameState.currentRace.id];
-			UIController.Instance.StartRace(UnityEngine.Random.Range(0, 2), saveChallenger: true);
+			UIController.Instance.StartRace(UnityEngine.Random.Range(0, 2), createAI: true);
 		}
 	}
 
@@ -335,7 +335,7 @@ public class DisplayResults : MonoBehaviour
 	{
 		if (GameState.currentRace.type == RaceType.CAREER || GameState.currentRace.type == RaceType.CHAMPIONSHIP || GameState.currentRace.type == RaceType.HIREDGUN || GameState.currentRace.type == RaceType.SPONSORSHIP)
 		{
-			UIController.Instance.StartRace(UnityEngine.Random.Range(0, 2), saveChallenger: true);
+			UIController.Instance.StartRace(UnityEngine.Random.Range(0, 2), createAI: true);
 		}
 		if (GameState.currentRace.type == RaceType.TESTNTUNE)
 		{
@@ -371,7 +371,7 @@ public class DisplayResults : MonoBehaviour
 
 	public void StartTuning()
 	{
-		UIController.Instance.StartRace(myLane, saveChallenger: false);
+		UIController.Instance.StartRace(myLane, createAI: false);
 	}
 
 	public void PostScreenshot()

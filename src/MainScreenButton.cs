@@ -32,7 +32,7 @@ public class MainScreenButton : MonoBehaviour {
                 UIController.Instance.inGarage = true;
 
             if (targetWindow != null)
-                UIController.Instance.ShowScreen(targetWindow, any: true, backButton: true, fullScreenButton: true, showBackground: showBackground);
+                UIController.Instance.ShowScreen(targetWindow, hideAll: true, showHeader: true, showTopHeader: true, showBackground: showBackground);
 
             if (modificationListFilter != ModificationType.NONE && UpgradeListHandler.Instance != null) {
                 UpgradeListHandler.Instance.BackToMain();

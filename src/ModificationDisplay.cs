@@ -221,7 +221,7 @@ public class ModificationDisplay : MonoBehaviour, IListItem
 
     public void OnBuyNow() {
         PurchaseStatus status = Purchase.Item(Utility.MemberDiscount(modification.cost), modification.goldOnly);
-        if (status == PurchaseStatus.SUCCESS) {
+        if (status == PurchaseStatus.COMPLETE) {
             if (modification.group != ModificationGroup.NONE) {
                 GameState.CurrentVehicle.UninstallGroup(modification.group);
             }

@@ -1,7 +1,5 @@
-using DG.Tweening;
 using System;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Sets up the cars, track and timing for a race.

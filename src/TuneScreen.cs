@@ -90,7 +90,7 @@ public class TuneScreen : ScreenController
     {
         PurchaseStatus status = Purchase.Item(modification.cost);
 
-        if (status == PurchaseStatus.PURCHASED)
+        if (status == PurchaseStatus.COMPLETE)
         {
             if (GameState.CurrentVehicle != null)
             {
@@ -177,7 +177,7 @@ public class TuneScreen : ScreenController
     {
         PurchaseStatus status = Purchase.Item(Utility.MemberDiscount(5000));
 
-        if(status == PurchaseStatus.PURCHASED)
+        if(status == PurchaseStatus.COMPLETE)
         {
             Debug.Log("Getting tune for power level: " + GameState.CurrentVehicle.TotalPower);
             GameState.CurrentVehicle.tune = TuneTable.GetTune(GameState.CurrentVehicle.TotalPower);

@@ -43,7 +43,7 @@ public class UpgradeListHandler : MonoBehaviour {
 		}
 		
 		PurchaseStatus status = Purchase.Item(Utility.MemberDiscount(9600));
-		if (status == PurchaseStatus.COMPLETED)
+		if (status == PurchaseStatus.COMPLETE)
 		{
 			int [] ids = new int[6];
 			ids[0] = 0;
@@ -74,7 +74,7 @@ public class UpgradeListHandler : MonoBehaviour {
 			return;
 		}
 		PurchaseStatus status = Purchase.Item(Utility.MemberDiscount(17200));
-		if (status == PurchaseStatus.COMPLETED)
+		if (status == PurchaseStatus.COMPLETE)
 		{
 			int [] ids = new int[10];
 			ids[0] = 1;
@@ -112,7 +112,7 @@ public class UpgradeListHandler : MonoBehaviour {
 		}
 		
 		PurchaseStatus status = Purchase.Item(Utility.MemberDiscount(33000));
-		if (status == PurchaseStatus.COMPLETED)
+		if (status == PurchaseStatus.COMPLETE)
 		{
 			int [] ids = new int[12];
 			ids[0] = 3;

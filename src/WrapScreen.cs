@@ -221,7 +221,7 @@ public class WrapScreen : MonoBehaviour {
 	public void BuySecondLayer()
 	{
 		PurchaseStatus status = Purchase.Item(1000, true);
-		if (status == PurchaseStatus.COMPLETED)
+		if (status == PurchaseStatus.COMPLETE)
 		{
 			buySecondLayerPanel.SetActive(false);
 			GameState.CurrentVehicle.hasWrapSecondLayer = true;
@@ -237,7 +237,7 @@ public class WrapScreen : MonoBehaviour {
 	public void BuyWraps()
 	{
 		PurchaseStatus status = Purchase.Item(5000, false);
-		if (status == PurchaseStatus.COMPLETED)
+		if (status == PurchaseStatus.COMPLETE)
 		{
 			buyPanel.SetActive(false);
 			layerPicker.SetActive(true);

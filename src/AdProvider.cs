@@ -1,0 +1,6 @@
+public enum AdProvider
+{
+	Unity,
+	Admob,
+	Amazon
+}

@@ -1,0 +1,5 @@
+public enum CloudPostType
+{
+	QUERY,
+	UPDATE
+}

@@ -1,0 +1,148 @@
+using UnityEngine;
+
+public class EnterPINScreen : MonoBehaviour
+{
+    public static EnterPINScreen Instance;
+
+    public UILabel current;
+    public UILabel message;
+    public bool isRemote;
+
+    bool locked;
+
+    void Awake()
+    {
+        Instance = this;
+    }
+
+    public void OnEnable()
+    {
+        current.text = string.Empty;
+        message.text = string.Empty;
+    }
+
+    public void GameLocked()
+    {
+        locked = true;
+        UIController.Instance.enterCode.SetActive(true);
+        message.text = "Enter your unlock code";
+    }
+
+    public void Backspace()
+    {
+        if (current.text.Length > 0)
+        {
+            current.text = current.text.Substring(0, current.text.Length - 1);
+        }
+    }
+
+    public void Clear()
+    {
+        current.text = string.Empty;
+    }
+
+    public void Entry(string character)
+    {
+        if (current.text.Length == 10)
+        {
+            return;
+        }
+
+        current.text = current.text + character;
+    }
+
+    public void Done()
+    {
+        if (current.text == string.Empty)
+        {
+            return;
+        }
+
+        if (isRemote)
+        {
+            if (LicenceCheck.IsValid(current.text))
+            {
+                DataStore.SetInt("BUL", 1);
+                locked = false;
+                isRemote = false;
+                UIController.Instance.enterCode.SetActive(false);
+            }
+            else
+            {
+                current.text = string.Empty;
+                message.text = "That code is not valid";
+            }
+            return;
+        }
+
+        MultiplayerManager.Instance.raceToJoinPIN = current.text;
+        if (MultiplayerManager.Instance.JoinRaceByPIN())
+        {
+            UIController.Instance.enterCode.SetActive(false);
+        }
+        else
+        {
+            current.text = string.Empty;
+            message.text = "No race found with that PIN";
+        }
+    }
+
+    public void Cancel()
+    {
+        if (!locked)
+        {
+            isRemote = false;
+            UIController.Instance.enterCode.SetActive(false);
+        }
+    }
+
+    public void Entry1()
+    {
+        Entry("1");
+    }
+
+    public void Entry2()
+    {
+        Entry("2");
+    }
+
+    public void Entry3()
+    {
+        Entry("3");
+    }
+
+    public void Entry4()
+    {
+        Entry("4");
+    }
+
+    public void Entry5()
+    {
+        Entry("5");
+    }
+
+    public void Entry6()
+    {
+        Entry("6");
+    }
+
+    public void Entry7()
+    {
+        Entry("7");
+    }
+
+    public void Entry8()
+    {
+        Entry("8");
+    }
+
+    public void Entry9()
+    {
+        Entry("9");
+    }
+
+    public void Entry0()
+    {
+        Entry("0");
+    }
+}

@@ -1,0 +1,5 @@
+public interface IListItem
+{
+	void SetData(object dataObject);
+	void IsActive();
+}

@@ -1,0 +1,4 @@
+public static class ModificationStatus
+{
+	public const int INSTALLED = 1;
+}

@@ -1,0 +1,6 @@
+public enum RaceStage
+{
+	NONE,
+	STAGED,
+	PENDING
+}

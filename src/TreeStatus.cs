@@ -1,0 +1,10 @@
+public enum TreeStatus
+{
+	NONE,
+	PRESTAGED,
+	STAGED,
+	ONE_AMBER,
+	TWO_AMBER,
+	THREE_AMBER,
+	GREEN
+}

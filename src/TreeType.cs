@@ -1,0 +1,5 @@
+public enum TreeType
+{
+	FULL,
+	PRO
+}

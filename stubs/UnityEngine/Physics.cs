@@ -1,0 +1,198 @@
+// Stand-in for Unity's physics and cameras: Rigidbody integrated in the fixed step, box colliders,
+// Physics.Raycast against the active colliders, and Camera.ScreenPointToRay for the pointer.
+// The drag strip is flat: the ground carries the cars' weight, so gravity is left out.
+using System;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+
+    [Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0,
+        FreezePositionX = 2,
+        FreezePositionY = 4,
+        FreezePositionZ = 8,
+        FreezeRotationX = 16,
+        FreezeRotationY = 32,
+        FreezeRotationZ = 64,
+        FreezePosition = 14,
+        FreezeRotation = 112,
+        FreezeAll = 126
+    }
+
+    public class Rigidbody : Component
+    {
+        public float mass = 1f;
+        public float drag;
+        public float angularDrag = 0.05f;
+        public bool isKinematic;
+        public RigidbodyConstraints constraints;
+        public Vector3 velocity;
+        public Vector3 angularVelocity;
+        Vector3 acceleration;
+
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            float m = mass > 0f ? mass : 1f;
+            switch (mode)
+            {
+                case ForceMode.Force: acceleration += force / m; break;
+                case ForceMode.Acceleration: acceleration += force; break;
+                case ForceMode.Impulse: velocity += force / m; break;
+                default: velocity += force; break;
+            }
+        }
+
+        public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
+
+        internal void Integrate(float dt)
+        {
+            if (isKinematic)
+            {
+                acceleration = Vector3.zero;
+                return;
+            }
+            velocity = (velocity + acceleration * dt) * Mathf.Max(0f, 1f - drag * dt);
+            acceleration = Vector3.zero;
+            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0f;
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0f;
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0f;
+            transform.position += velocity * dt;
+
+            angularVelocity *= Mathf.Max(0f, 1f - angularDrag * dt);
+            if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0) angularVelocity.x = 0f;
+            if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0) angularVelocity.y = 0f;
+            if ((constraints & RigidbodyConstraints.FreezeRotationZ) != 0) angularVelocity.z = 0f;
+            float radians = angularVelocity.magnitude * dt;
+            if (radians > 0f) transform.rotation = Quaternion.AngleAxis(radians * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
+        }
+    }
+
+    public class Collider : Component
+    {
+        [SerializeField] bool isEnabled = true;
+        public Vector3 center = Vector3.zero;
+        public Vector3 size = Vector3.one;
+
+        public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
+
+        // Distance along the ray to this collider's box, or -1 when the ray misses it.
+        internal float Hit(Ray ray)
+        {
+            Quaternion inverse = Quaternion.Inverse(transform.rotation);
+            Vector3 scale = transform.lossyScale;
+            Vector3 half = Vector3.Scale(size, scale) * 0.5f;
+            Vector3 o = inverse * (ray.origin - transform.TransformPoint(center));
+            Vector3 d = inverse * ray.direction;
+            float near = float.NegativeInfinity, far = float.PositiveInfinity;
+            float[] origin = { o.x, o.y, o.z }, dir = { d.x, d.y, d.z }, extent = { Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z) };
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(dir[i]) < 1e-8f)
+                {
+                    if (Math.Abs(origin[i]) > extent[i]) return -1f;
+                    continue;
+                }
+                float t1 = (-extent[i] - origin[i]) / dir[i];
+                float t2 = (extent[i] - origin[i]) / dir[i];
+                near = Math.Max(near, Math.Min(t1, t2));
+                far = Math.Min(far, Math.Max(t1, t2));
+            }
+            if (far < near || far < 0f) return -1f;
+            return Math.Max(near, 0f);
+        }
+    }
+
+    public class BoxCollider : Collider { }
+
+    public class MeshCollider : Collider { }
+
+    public struct Ray
+    {
+        public Vector3 origin;
+        public Vector3 direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            this.direction = direction.normalized;
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider;
+        public float distance;
+        public Vector3 point;
+
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+    }
+
+    public static class Physics
+    {
+        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity); }
+
+        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
+        {
+            hit = new RaycastHit();
+            float best = float.PositiveInfinity;
+            foreach (Collider c in Engine.ActiveObjects().OfType<Collider>())
+            {
+                if (!c.enabled) continue;
+                float d = c.Hit(ray);
+                if (d < 0f || d > maxDistance || d >= best) continue;
+                best = d;
+                hit.collider = c;
+                hit.distance = d;
+                hit.point = ray.origin + ray.direction * d;
+            }
+            return hit.collider != null;
+        }
+    }
+
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60f;
+        public bool orthographic;
+        public float orthographicSize = 1f;
+        public float depth;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+        public Matrix4x4 projectionMatrix;
+
+        public void ResetProjectionMatrix() { projectionMatrix = new Matrix4x4(); }
+
+        public void ResetWorldToCameraMatrix() { }
+
+        public static Camera main
+        {
+            get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); }
+        }
+
+        float UnitsPerPixel(float distance)
+        {
+            float halfHeight = orthographic ? orthographicSize : distance * (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f);
+            return 2f * halfHeight / Screen.height;
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            float k = UnitsPerPixel(1f);
+            Vector3 offset = transform.right * ((position.x - Screen.width / 2f) * k) + transform.up * ((position.y - Screen.height / 2f) * k);
+            if (orthographic) return new Ray(transform.position + offset, transform.forward);
+            return new Ray(transform.position, transform.forward + offset);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float k = UnitsPerPixel(orthographic ? 1f : local.z);
+            return new Vector3(local.x / k + Screen.width / 2f, local.y / k + Screen.height / 2f, local.z);
+        }
+    }
+}
