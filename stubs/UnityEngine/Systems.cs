@@ -57,7 +57,7 @@ namespace UnityEngine
         {
             if (!(Engine.Quiet && (type == LogType.Log || type == LogType.Warning)))
             {
-                (type == LogType.Log ? Console.Out : Console.Error).WriteLine(type == LogType.Log ? message : type + ": " + message);
+                (type == LogType.Log ? Console.Out : Console.Error).WriteLine(type == LogType.Log ? message : type + ": " + message + (type == LogType.Exception ? "\n" + stack : string.Empty));
             }
             Application.LogCallback handler = callback;
             if (handler != null) handler(message, stack, type);
@@ -146,10 +146,11 @@ namespace UnityEngine
         }
 
         public static string GetString(string key) { return GetString(key, string.Empty); }
+        // Unity's native side hands a null default back as an empty string.
         public static string GetString(string key, string defaultValue)
         {
             object v;
-            return values.TryGetValue(key, out v) && v is string s ? s : defaultValue;
+            return values.TryGetValue(key, out v) && v is string s ? s : defaultValue ?? string.Empty;
         }
 
         public static bool HasKey(string key) { return values.ContainsKey(key); }

@@ -1,0 +1,172 @@
+// The TrackWork scene: the game's real components, named and joined the way their fields and
+// lookups need. Screens start hidden; UIController shows the main screen when it starts.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using static Wiring;
+
+public static partial class Scene
+{
+    static readonly string[] ScreenNames =
+    {
+        "Main", "Race", "Tune", "Upgrade", "Play", "RaceOver", "Settings", "Leaderboards", "Host", "BuyCoins", "Credits", "DynoRoom"
+    };
+
+    public static void BuildTrackWork()
+    {
+        ClearSingles();
+
+        // MultiplayerManager's Start only records its Instance; UIController's Start connects through it.
+        GameObject network = new GameObject("Network");
+        network.AddComponent<PhotonView>();
+        Single(network.AddComponent<MultiplayerManager>());
+
+        GameObject ui = new GameObject("UI");
+        UIController controller = Single(ui.AddComponent<UIController>());
+
+        GameObject services = new GameObject("Services");
+        Single(services.AddComponent<CommunicationHandler>());
+        Single(services.AddComponent<CommunicationUIHandler>());
+        CloudManager cloud = Single(services.AddComponent<CloudManager>());
+        cloud.waitingIcon = Child(ui, "WaitingIcon", false);
+        services.AddComponent<UnibillProxy>();
+        services.AddComponent<GlobalLogging>();
+        services.AddComponent<EventSystem>();
+        services.AddComponent<RateMePluginExample>();
+
+        Camera uiCamera = Child<Camera>(ui, "Camera");
+        uiCamera.orthographic = true;
+        uiCamera.transform.localPosition = new Vector3(0f, 0f, -10f);
+        controller.uiCamera = uiCamera;
+
+        GameObject[] screens = ScreenNames.Select(n => Child(ui, n, false)).ToArray();
+        controller.screens = screens;
+        GameObject Screen(string name) => screens.First(s => s.name == name);
+
+        BuildHeader(ui, controller);
+        BuildGarage(ui, Screen("Main"), controller);
+        BuildBoxes(ui, controller);
+        BuildRaceScreens(ui, controller, Screen);
+        BuildTrack(controller);
+
+        Single(Screen("DynoRoom").AddComponent<DynoRoomScreen>());
+        Label(Screen("Credits"), "Title", "No Limit Drag Racing");
+        Label(Screen("BuyCoins"), "Title", "Buy gold or become a No Limit member");
+        Label(Screen("DynoRoom"), "Title", "Dyno Room");
+
+        foreach (GameObject root in new[] { network, ui, services })
+        {
+            WireAll(root, true);
+        }
+    }
+
+    static void BuildHeader(GameObject ui, UIController controller)
+    {
+        controller.header = Child(ui, "Header");
+        controller.cash = Child<UILabel>(controller.header, "Cash");
+        controller.gold = Child<UILabel>(controller.header, "Gold");
+        controller.rep = Child<UILabel>(controller.header, "Rep");
+        controller.topHeader = Child(ui, "TopHeader");
+        controller.background = Child(ui, "Background");
+        controller.notificationHeader = Child(ui, "Notification", false);
+        controller.notificationLabel = Child<UILabel>(controller.notificationHeader, "Text");
+    }
+
+    static void BuildGarage(GameObject ui, GameObject main, UIController controller)
+    {
+        controller.homeUI = Child(main, "Home");
+        controller.tutorialNag = Child(main, "TutorialNag", false);
+        Label(controller.tutorialNag, "Text", "New to drag racing? Take the tutorial: Now, Later or Never");
+        controller.noCar = Child(main, "NoCar", false);
+        Label(controller.noCar, "Text", "You don't have a car yet. Visit the garage to buy one!");
+
+        controller.vehicleUI = Child(ui, "Vehicle", false);
+        controller.vehiclePower = Child<UISlider>(controller.vehicleUI, "Power");
+        controller.vehicleGrip = Child<UISlider>(controller.vehicleUI, "Grip");
+        controller.vehicleWeight = Child<UISlider>(controller.vehicleUI, "Weight");
+        controller.vehicleStrength = Child<UISlider>(controller.vehicleUI, "Strength");
+        controller.purchaseVehicle = Child(controller.vehicleUI, "Purchase");
+        controller.vehicleCostCash = Child<UILabel>(controller.purchaseVehicle, "Cash");
+        controller.vehicleCostGold = Child<UILabel>(controller.purchaseVehicle, "Gold");
+        controller.activateVehicle = Child(controller.vehicleUI, "Activate");
+        Label(controller.activateVehicle, "Text", "Owned: make this your car");
+        controller.vehicleActive = Child(controller.vehicleUI, "Active");
+        Label(controller.vehicleActive, "Text", "Your car");
+        controller.comingSoon = Child(controller.vehicleUI, "ComingSoon", false);
+        Label(controller.comingSoon, "Text", "Coming soon");
+        controller.rightAnchor = Child(controller.vehicleUI, "Next");
+        controller.leftAnchor = Child(controller.vehicleUI, "Previous");
+        controller.wrapShopButton = Child(controller.vehicleUI, "WrapShop", false);
+        controller.repairSection = Child(ui, "Repair", false);
+        controller.engineState = Child<UILabel>(controller.repairSection, "Engine");
+        controller.tiresState = Child<UILabel>(controller.repairSection, "Tires");
+        controller.repairCost = Child<UILabel>(controller.repairSection, "Cost");
+        controller.repairCostGold = Child<UILabel>(controller.repairSection, "CostGold");
+        controller.colorPicker = Child(ui, "Colors", false);
+        controller.customColorPicker = Child<SetCustomColor>(ui, "CustomPaint", false);
+
+        GameObject garage = new GameObject("Garage");
+        controller.turnTable = Child(garage, "TurnTable");
+        controller.garageCamera = Child(garage, "Camera").transform;
+        controller.sun = Child<Light>(garage, "Sun").gameObject;
+    }
+
+    static void BuildBoxes(GameObject ui, UIController controller)
+    {
+        controller.messageScreen = Child(ui, "Message", false);
+        controller.messageLabel = Child<UILabel>(controller.messageScreen, "Text");
+        controller.infoBox = Child(ui, "Info", false);
+        controller.waitingLabel = Child<UILabel>(controller.infoBox, "Text");
+        controller.yesNoBox = Child(ui, "YesNo", false);
+        controller.yesNoBoxLabel = Child<UILabel>(controller.yesNoBox, "Text");
+        controller.yesButton = Child<UIButton>(controller.yesNoBox, "Yes");
+        controller.yesButtonText = Child<UILabel>(controller.yesButton.gameObject, "Text");
+        controller.noButton = Child<UIButton>(controller.yesNoBox, "No");
+        controller.noButtonText = Child<UILabel>(controller.noButton.gameObject, "Text");
+        controller.blockButton = Child<UIButton>(controller.yesNoBox, "Block");
+        Label(controller.blockButton.gameObject, "Text", "Block");
+        controller.waitBox = Child(ui, "Wait", false);
+        controller.cancelButton = Child<UIButton>(controller.waitBox, "Cancel");
+        controller.twistedAd = Child(ui, "TwistedAd", false);
+        Label(controller.twistedAd, "Text", "Try our other game, Twisted: Download, Later or Never");
+        controller.buyGoldPopUp = Child(ui, "BuyGoldPopUp", false);
+        controller.enterCode = Child(ui, "EnterCode", false);
+        controller.enterCode.AddComponent<EnterPINScreen>();
+        controller.loadingScreen = Child(ui, "Loading", false);
+        controller.pauseScreen = Child(ui, "Pause", false);
+        Label(controller.pauseScreen, "Text", "Paused");
+        controller.quitWarning = Child(ui, "QuitWarning", false);
+        controller.quitWarningCost = Child<UILabel>(controller.quitWarning, "Cost");
+
+        GameObject friends = Child(ui, "Friends");
+        FriendsListScreen friendsList = Single(friends.AddComponent<FriendsListScreen>());
+        friendsList.panel = Child(friends, "Panel", false);
+        friendsList.title = Child<UILabel>(friendsList.panel, "Title");
+        friendsList.friendsView = Child(friendsList.panel, "List");
+        friendsList.grid = Child<UIGrid>(friendsList.friendsView, "Grid");
+        friendsList.noFriends = Child<UILabel>(friendsList.friendsView, "NoFriends");
+        friendsList.chatView = Child(friendsList.panel, "Chat", false);
+        friendsList.chatLines = Child<UILabel>(friendsList.chatView, "Lines");
+        friendsList.chatInput = Child<UIInput>(friendsList.chatView, "Input");
+        friendsList.chatInput.label = Child<UILabel>(friendsList.chatInput.gameObject, "Text");
+        friendsList.friendLineTemplate = Child(friends, "FriendLine", false);
+        FriendLine line = friendsList.friendLineTemplate.AddComponent<FriendLine>();
+        line.name = Child<UILabel>(friendsList.friendLineTemplate, "Name");
+        line.status = Child<UILabel>(friendsList.friendLineTemplate, "Status");
+        controller.friendsListScreen = friendsList;
+    }
+
+    static void BuildTrack(UIController controller)
+    {
+        GameObject track = new GameObject("Track");
+        controller.track = track;
+        GameObject carCamera = new GameObject("CarCamera");
+        carCamera.AddComponent<Camera>();
+        carCamera.AddComponent<AudioListener>();
+        Single(carCamera.AddComponent<CarCameras>());
+        controller.carCamera = carCamera;
+        BuildStrip(controller);
+        WireAll(track, true);
+        WireAll(carCamera, true);
+    }
+}
