@@ -16,6 +16,9 @@ public class GameHost : IDisposable
     Vector3 pointer;
     WebService service;
 
+    /// <summary>The device runs a requireKey build: the game asks for its unlock code.</summary>
+    public bool RequireKey;
+
     public GameHost(string dataFolder, bool quiet, TextWriter output)
     {
         this.dataFolder = dataFolder;
@@ -27,6 +30,8 @@ public class GameHost : IDisposable
     {
         service = new WebService(dataFolder == null ? null : Path.Combine(dataFolder, "webservice.json"));
         Engine.HostMap["logs.example"] = "127.0.0.1:" + service.Start();
+        Remote.Service = service;
+        Scene.RequireKey = RequireKey;
         Engine.DataFolder = dataFolder;
         Prefabs.Register();
         Engine.RegisterScene("Boot", () => new GameObject("Boot").AddComponent<Loading>());
@@ -54,10 +59,11 @@ public class GameHost : IDisposable
                 case "press": Press(words[1]); break;
                 case "release": Engine.SetPointer(pointer, false); Engine.Step(); break;
                 case "type": TypeText(words[1], string.Join(" ", words.Skip(2))); Engine.Step(); break;
-                case "wait": Engine.Run(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
+                case "wait": Wait(words[1]); break;
                 case "show": Show(words.Length > 1 ? words[1] : null); break;
+                case "look": Look(FindObject(words[1]).transform, words[1]); break;
                 case "remote": Remote.Execute(words.Skip(1).ToArray(), output); Engine.Step(); break;
-                case "answer": RateMe.Answer(words[1]); Engine.Step(); break;
+                case "answer": Answer(words[1]); Engine.Step(); break;
                 case "quit": return false;
                 default: output.WriteLine("unknown command: " + words[0]); break;
             }
@@ -67,6 +73,14 @@ public class GameHost : IDisposable
             output.WriteLine(e.Message);
         }
         return !Engine.QuitRequested;
+    }
+
+    // The device's own question (the rate prompt): the player taps one of its buttons.
+    static void Answer(string choice)
+    {
+        if (RateMe.Question == null) throw new HostError("the device asks nothing");
+        if (choice != "rate" && choice != "remind" && choice != "cancel") throw new HostError("answer rate, remind or cancel");
+        RateMe.Answer(choice);
     }
 
     void Click(string target, string methodName, string[] args)
@@ -108,11 +122,7 @@ public class GameHost : IDisposable
             {
                 if (type == typeof(string)) values[i] = args[i];
                 else if (type.IsEnum) values[i] = Enum.Parse(type, args[i], true);
-                else if (type == typeof(Color))
-                {
-                    float[] c = args[i].Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-                    values[i] = new Color(c[0], c[1], c[2]);
-                }
+                else if (type == typeof(Color)) values[i] = ParseColor(args[i]);
                 else values[i] = System.Convert.ChangeType(args[i], type, CultureInfo.InvariantCulture);
             }
             catch (Exception)
@@ -133,14 +143,51 @@ public class GameHost : IDisposable
         throw new HostError("no type " + name);
     }
 
+    // `wait SECONDS` runs the frames; `wait PATH` runs them until PATH is shown (as a player watches the tree
+    // or the shift light), at most a minute.
+    static void Wait(string what)
+    {
+        float seconds;
+        if (float.TryParse(what, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+        {
+            Engine.Run(seconds);
+            return;
+        }
+        for (int i = 0; i < 3600 && !Shown(what); i++) Engine.Step();
+        if (!Shown(what)) throw new HostError(what + " is not shown");
+    }
+
+    // A widget faded out (the shift light when off) is not seen.
+    static bool Shown(string path)
+    {
+        try
+        {
+            UIWidget widget = FindObject(path).GetComponent<UIWidget>();
+            return widget == null || widget.color.a > 0f;
+        }
+        catch (HostError) { return false; }
+    }
+
     static GameObject FindObject(string path)
     {
         string[] parts = path.Split(new[] { '/' }, 2);
         GameObject root = UnityEngine.Object.FindObjectsOfType<Transform>()
             .Where(t => t.parent == null && t.name == parts[0]).Select(t => t.gameObject).FirstOrDefault();
-        Transform found = root == null ? null : parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+        Transform found = root == null ? null : parts.Length == 1 ? root.transform : Descend(root.transform, parts[1]);
         if (found == null || !found.gameObject.activeInHierarchy) throw new HostError(path + " is not shown");
         return found.gameObject;
+    }
+
+    // "List/Row(Clone)#2/Name": #2 picks the second child of that name (the rows of a list share one).
+    static Transform Descend(Transform t, string path)
+    {
+        foreach (string part in path.Split('/'))
+        {
+            string[] named = part.Split('#');
+            int skip = named.Length > 1 && int.TryParse(named[1], out int n) ? n - 1 : 0;
+            t = t == null ? null : t.Cast<Transform>().Where(c => c.name == named[0]).Skip(skip).FirstOrDefault();
+        }
+        return t;
     }
 
     static Component FindComponent(string target)
@@ -172,7 +219,16 @@ public class GameHost : IDisposable
         UIInput input = target.GetComponent<UIInput>();
         if (input != null) input.value = text;
         else if (target.GetComponent<UILabel>() != null) target.GetComponent<UILabel>().text = text;
+        else if (target.GetComponent<UISlider>() != null) target.GetComponent<UISlider>().value = float.Parse(text, CultureInfo.InvariantCulture);
+        else if (target.GetComponent<ColorPickerUnityUI>() != null) target.GetComponent<ColorPickerUnityUI>().value = ParseColor(text);
         else throw new HostError(path + " takes no text");
+    }
+
+    // "r,g,b", each 0 to 1.
+    static Color ParseColor(string text)
+    {
+        float[] c = text.Split(',').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+        return new Color(c[0], c[1], c[2]);
     }
 
     void Show(string path)
@@ -187,8 +243,52 @@ public class GameHost : IDisposable
     {
         if (!t.gameObject.activeInHierarchy) return;
         UILabel label = t.GetComponent<UILabel>();
-        if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) output.WriteLine(path + ": " + label.text.Replace("\r", "").Replace("\n", " / "));
-        foreach (Transform child in t) ShowLabels(child, path + "/" + child.name);
+        if (label != null && label.enabled && !string.IsNullOrEmpty(label.text)) output.WriteLine(path + ": " + label.text.Replace("\r", "").Replace("\n", " / ") + Tint(label));
+        UISlider slider = t.GetComponent<UISlider>();
+        if (slider != null && slider.enabled) output.WriteLine(path + ": " + slider.value.ToString("0.000", CultureInfo.InvariantCulture));
+        CircularGauage gauge = t.GetComponent<CircularGauage>();
+        if (gauge != null && gauge.enabled) output.WriteLine(path + ": " + gauge.value.ToString("0", CultureInfo.InvariantCulture));
+        foreach (Transform child in t) ShowLabels(child, path + "/" + Numbered(child));
+    }
+
+    // What is drawn under PATH, as the player sees it: each shown picture by name, and each shown mesh
+    // with what the game set on its materials (the paint's colour and shine, the wrap's layers).
+    void Look(Transform t, string path)
+    {
+        if (!t.gameObject.activeInHierarchy) return;
+        UITexture picture = t.GetComponent<UITexture>();
+        if (picture != null && picture.mainTexture != null) output.WriteLine(path + ": " + picture.mainTexture.name);
+        Renderer mesh = t.GetComponent<Renderer>();
+        ParticleSystem particles = t.GetComponent<ParticleSystem>();
+        if (mesh != null && mesh.enabled && (particles == null || particles.isPlaying)) output.WriteLine(path + ": " + string.Join(" / ", mesh.materials.Select(Describe)));
+        foreach (Transform child in t) Look(child, path + "/" + Numbered(child));
+    }
+
+    static string Describe(Material material)
+    {
+        return material.name + string.Concat(material.Properties.Select(p => " " + p.Key + " " + (p.Value switch
+        {
+            Color c => "[" + string.Join(",", new[] { c.r, c.g, c.b }.Select(v => Mathf.RoundToInt(v * 255))) + "]",
+            float f => f.ToString("0.###", CultureInfo.InvariantCulture),
+            Vector2 v => v.x.ToString("0.###", CultureInfo.InvariantCulture) + "," + v.y.ToString("0.###", CultureInfo.InvariantCulture),
+            Texture texture => texture.name,
+            _ => "none"
+        })));
+    }
+
+    // The second and later children of one name show as Name#2, Name#3, as Descend finds them.
+    static string Numbered(Transform child)
+    {
+        int n = child.parent.Cast<Transform>().TakeWhile(c => c != child).Count(c => c.name == child.name);
+        return n == 0 ? child.name : child.name + "#" + (n + 1);
+    }
+
+    // A button's text takes the colour of its state (e.g. a setting's On or Off): shown as [r,g,b].
+    static string Tint(UILabel label)
+    {
+        Color c = label.color;
+        if (label.GetComponent<UIButton>() == null || c == Color.white) return string.Empty;
+        return " [" + string.Join(",", new[] { c.r, c.g, c.b }.Select(v => Mathf.RoundToInt(v * 255))) + "]";
     }
 
     static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }

@@ -1,5 +1,6 @@
-// The start: `Host [--data DIR] [--quiet] [SCRIPT]` runs the game and reads the player's commands
-// from SCRIPT, else from standard input.
+// The start: `Host [--data DIR] [--quiet] [--require-key] [SCRIPT]` runs the game and reads the
+// player's commands from SCRIPT, else from standard input. --require-key: a build that asks for its
+// unlock code.
 using System;
 using System.IO;
 
@@ -8,16 +9,18 @@ public static class Program
     public static int Main(string[] args)
     {
         string data = null, script = null;
-        bool quiet = false;
+        bool quiet = false, requireKey = false;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--data") data = Path.GetFullPath(args[++i]);
             else if (args[i] == "--quiet") quiet = true;
+            else if (args[i] == "--require-key") requireKey = true;
             else script = args[i];
         }
         TextReader input = script == null ? Console.In : new StreamReader(script);
         using (GameHost host = new GameHost(data, quiet, Console.Out))
         {
+            host.RequireKey = requireKey;
             host.Start();
             string line;
             while ((line = input.ReadLine()) != null)

@@ -47,11 +47,15 @@ public static partial class Scene
         BuildGarage(ui, Screen("Main"), controller);
         BuildBoxes(ui, controller);
         BuildRaceScreens(ui, controller, Screen);
+        BuildGarageScreens(ui, controller, Screen);
+        BuildWrapShop(ui, controller);
+        BuildAccount(Screen("Settings"), Screen("Leaderboards"));
         BuildTrack(controller);
 
         Single(Screen("DynoRoom").AddComponent<DynoRoomScreen>());
         Label(Screen("Credits"), "Title", "No Limit Drag Racing");
         Label(Screen("BuyCoins"), "Title", "Buy gold or become a No Limit member");
+        BuildStore(Screen("BuyCoins"), Screen("RaceOver"), controller);
         Label(Screen("DynoRoom"), "Title", "Dyno Room");
 
         foreach (GameObject root in new[] { network, ui, services })
@@ -126,7 +130,9 @@ public static partial class Scene
         controller.blockButton = Child<UIButton>(controller.yesNoBox, "Block");
         Label(controller.blockButton.gameObject, "Text", "Block");
         controller.waitBox = Child(ui, "Wait", false);
+        Label(controller.waitBox, "Text", "Waiting for your friend to answer");
         controller.cancelButton = Child<UIButton>(controller.waitBox, "Cancel");
+        Label(controller.cancelButton.gameObject, "Text", "Cancel");
         controller.twistedAd = Child(ui, "TwistedAd", false);
         Label(controller.twistedAd, "Text", "Try our other game, Twisted: Download, Later or Never");
         controller.buyGoldPopUp = Child(ui, "BuyGoldPopUp", false);
@@ -144,7 +150,7 @@ public static partial class Scene
         friendsList.title = Child<UILabel>(friendsList.panel, "Title");
         friendsList.friendsView = Child(friendsList.panel, "List");
         friendsList.grid = Child<UIGrid>(friendsList.friendsView, "Grid");
-        friendsList.noFriends = Child<UILabel>(friendsList.friendsView, "NoFriends");
+        friendsList.noFriends = Label(friendsList.friendsView, "NoFriends", "No friends yet");
         friendsList.chatView = Child(friendsList.panel, "Chat", false);
         friendsList.chatLines = Child<UILabel>(friendsList.chatView, "Lines");
         friendsList.chatInput = Child<UIInput>(friendsList.chatView, "Input");

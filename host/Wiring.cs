@@ -16,7 +16,10 @@ public static class Wiring
     static readonly HashSet<string> runtime = new HashSet<string>
     {
         "UIController.carCameras", "RaceTiming.playerCarController", "RaceTiming.aiCarController",
-        "MultiplayerManager.networkCar", "SetWrapProperties.wrapControl", "RaceTiming.vehicleContact"
+        "MultiplayerManager.networkCar", "SetWrapProperties.wrapControl", "RaceTiming.vehicleContact",
+        "ApplyVehicleStyle.tempHoodScoop", "ApplyVehicleStyle.tempHoodCowl", "ApplyVehicleStyle.wrapControl",
+        "ApplyVehicleStyle.hoodWrapControl", "ApplyVehicleStyle.scoopHoodWrapControl", "ApplyVehicleStyle.cowlHoodWrapControl",
+        "RaceSetup.trackCityCenter", "RaceSetup.trackWarehouse", "RaceSetup.trackWorld", "RaceSetup.trackAirport", "RaceSetup.ghostCar"
     };
 
     public static void ClearSingles() { singles.Clear(); }

@@ -324,6 +324,7 @@ public class CommunicationUIHandler : MonoBehaviour
         CommunicationHandler.Instance.SendPrivateRaceDenied(packet.SourcePlayerId);
         UIController.Instance.yesNoBox.SetActive(false);
         UIController.Instance.PopMessage("User blocked for this game session. They will receive a message that you are busy if they contact you again.");
+        GameState.NotBusy();
     }
 
     public void PrivateRaceDenied(CommunicationPacket packet)

@@ -82,6 +82,8 @@ public class FriendsListScreen : MonoBehaviour
         foreach (KeyValuePair<KeyValuePair<string, string>, bool> friend in friends)
         {
             GameObject friendLine = (GameObject)Instantiate(friendLineTemplate);
+            friendLine.name = friend.Key.Key;
+            friendLine.SetActive(true);
             friendLine.GetComponent<FriendLine>().Populate(friend.Key.Key, friend.Key.Value, friend.Value);
             friendLine.transform.parent = grid.transform;
             friendLine.transform.localScale = new Vector3(1, 1, 1);
@@ -112,7 +114,7 @@ public class FriendsListScreen : MonoBehaviour
             text += entry.Value.SourcePlayerName + ": " + string.Join("|", entry.Value.Data) + "\n";
         }
 
-        chatLines.text = text;
+        chatLines.text = text.TrimEnd('\n');
     }
 
     public void SendChat()

@@ -419,7 +419,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 		}
 		
 		//Applies a lot of force at the start of the race
-		if (launched && Time.time - launchedTime < launchHelperDuration && GameState.CurrentVehicle.resourceName != "FunnyCar") {
+		if (launched && Time.time - launchedTime < launchHelperDuration && (GameState.CurrentVehicle == null || GameState.CurrentVehicle.resourceName != "FunnyCar")) {
 			
 			float helper = 1 - (Time.time - launchedTime) / launchHelperDuration;
 			
@@ -441,7 +441,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 		/**
 		 * Funny Car forward force ballast
 		 */
-		if(launched && GameState.CurrentVehicle.resourceName == "FunnyCar" && Time.time - launchedTime > 2) {
+		if(launched && GameState.CurrentVehicle != null && GameState.CurrentVehicle.resourceName == "FunnyCar" && Time.time - launchedTime > 2) {
 			carDrivetrain.GetComponent<Rigidbody>().AddForce(Vector3.forward * 10, ForceMode.Acceleration);
 		}
 		
@@ -508,7 +508,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 			}
 		}
 		
-		if(launched && GameState.CurrentVehicle.resourceName == "FunnyCar" && carDrivetrain.rpm > 9000 && Time.time - lastShift > shiftDelay) {
+		if(launched && GameState.CurrentVehicle != null && GameState.CurrentVehicle.resourceName == "FunnyCar" && carDrivetrain.rpm > 9000 && Time.time - lastShift > shiftDelay) {
 			if(carDrivetrain.gear < carDrivetrain.gearRatios.Length - 1) {
 				carDrivetrain.gear += 1;
 			}
@@ -650,7 +650,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 			if(staged && !launched && triggerLaunch && launchControlActivated) {
 					SetTireGrip();
 					
-					if(GameState.CurrentVehicle.resourceName == "FunnyCar") {
+					if(GameState.CurrentVehicle != null && GameState.CurrentVehicle.resourceName == "FunnyCar") {
 						carDrivetrain.gear = 3;
 					} else {
 						carDrivetrain.gear = 2;
@@ -829,7 +829,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 		gripPercentage = Mathf.Min(Mathf.Abs (1.1f - Mathf.Abs (UIController.Instance.tireTemp.value / 50 - 1)), 1);
 		float amountRear = Mathf.Max (tireGripLow + (maxRear * gripPercentage), originalRearGrip/2);
 
-		if(GameState.CurrentVehicle.resourceName == "FunnyCar") {
+		if(GameState.CurrentVehicle != null && GameState.CurrentVehicle.resourceName == "FunnyCar") {
 			amountRear = originalRearGrip;
 		}
 		

@@ -406,7 +406,9 @@ public class RaceTiming : MonoBehaviour {
 			if ((runStage [0] == RunStage.STAGED && raceStage == RaceStage.PENDING) || (runStage [0] > RunStage.STAGED)) {
 				if (triggeredTime [0] == 0) {
 					triggeredTime [0] = Time.time;
-					runStage [0] = RunStage.TREESTARTED;
+					if (runStage [0] < RunStage.TREESTARTED) {
+						runStage [0] = RunStage.TREESTARTED;
+					}
 
 					if (GreenLightExpected != null) {
 						if (isProTree) {
@@ -423,7 +425,9 @@ public class RaceTiming : MonoBehaviour {
 			if ((runStage [1] == RunStage.STAGED && raceStage == RaceStage.PENDING) || (runStage [1] > RunStage.STAGED)) {
 				if (triggeredTime [1] == 0) {
 					triggeredTime [1] = Time.time;
-					runStage [1] = RunStage.TREESTARTED;
+					if (runStage [1] < RunStage.TREESTARTED) {
+						runStage [1] = RunStage.TREESTARTED;
+					}
 
 					if (GreenLightExpected != null) {
 						if (isProTree) {

@@ -7,5 +7,6 @@ public enum RaceType
 	QUICK,
 	MULTIPLAYER,
 	TESTNTUNE,
-	CAREER
+	// The career's heads-up races are made as SINGLE and their results read as CAREER.
+	CAREER = SINGLE
 }

@@ -20,9 +20,14 @@ public class TextureScaler : MonoBehaviour
 
     void Awake()
     {
-        rend = GetComponent<Renderer>();
-        textures[0] = LoadTexture("None");
-        textures[1] = textures[0];
+        Prepare();
+    }
+
+    // A scaler added to a car that is not shown yet wakes only when the car is shown.
+    void Prepare()
+    {
+        if (rend == null) rend = GetComponent<Renderer>();
+        if (textures[0] == null) textures[0] = textures[1] = LoadTexture("None");
     }
 
     void Update()
@@ -36,6 +41,7 @@ public class TextureScaler : MonoBehaviour
 
     public void SetWrapTexture(int layer, Texture texture)
     {
+        Prepare();
         textures[layer - 1] = texture;
         rend.materials[materialIndex].SetTexture("_Wrap" + layer, texture);
     }
@@ -52,6 +58,7 @@ public class TextureScaler : MonoBehaviour
 
     public void SetColor(int layer, Color color, int materialIndex)
     {
+        Prepare();
         colors[layer - 1] = color;
         rend.materials[materialIndex].SetColor("_WrapColor" + layer, color);
     }
@@ -63,6 +70,7 @@ public class TextureScaler : MonoBehaviour
 
     public string Serialized()
     {
+        Prepare();
         string[] values = new string[] {
             textures[0].name, Number(colors[0].r), Number(colors[0].g), Number(colors[0].b), Number(colors[0].a),
             Number(layer1ScaleControlX), Number(layer1ScaleControlY), Number(layer1OffsetControlX), Number(layer1OffsetControlY),
@@ -74,7 +82,7 @@ public class TextureScaler : MonoBehaviour
 
     public void Deserialize(string data)
     {
-        string[] values = data.Split(';');
+        string[] values = (data ?? string.Empty).Split(';');
         if (values.Length < 18)
         {
             return;

@@ -536,6 +536,7 @@ public class UIController : MonoBehaviour
 
         ShowScreen("Main", true, true, true, false);
         ClearCars();
+        timing.initialized = false;
         GameState.NotBusy();
     }
     public void CancelDialIn()
@@ -739,6 +740,10 @@ public class UIController : MonoBehaviour
         GameState.CurrentVehicle.dialIn = dialIn;
         timing.dialIn[GameState.playerLaneIndex] = GameState.CurrentVehicle.dialIn;
         GameState.CurrentVehicle.Save();
+        if (GameState.currentRace.payout > 0)
+        {
+            GameState.SpendCashOrGold(Utility.MemberDiscount(GameState.currentRace.payout));
+        }
         ShowScreen("Play", true, false, false, false);
         enterDialIn.SetActive(false);
     }

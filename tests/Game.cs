@@ -24,11 +24,13 @@ public sealed class Game : IDisposable
     readonly StringWriter output = new StringWriter();
     public readonly string Data;
 
-    public Game(string data = null)
+    /// <param name="requireKey">the device runs a build that asks for its unlock code (host: --require-key)</param>
+    public Game(string data = null, bool requireKey = false)
     {
         Data = data ?? Directory.CreateTempSubdirectory("nolimit").FullName;
         Type type = context.LoadFromAssemblyName(new AssemblyName("Host")).GetType("GameHost");
         host = Activator.CreateInstance(type, Data, true, output);
+        type.GetField("RequireKey").SetValue(host, requireKey);
         Capture(() => type.GetMethod("Start").Invoke(host, null));
     }
 

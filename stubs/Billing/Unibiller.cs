@@ -39,25 +39,23 @@ public static class Unibiller
     public static event Action<PurchasableItem> onPurchaseFailed;
     public static event Action<PurchasableItem> onPurchaseCancelled;
 
-    static readonly List<string> errors = new List<string>();
     static readonly Dictionary<string, PurchasableItem> items = new Dictionary<string, PurchasableItem>();
 
+    // The biller's start-up errors: it starts without any.
     public static string Errors
     {
-        get { return string.Join(", ", errors); }
+        get { return string.Empty; }
     }
 
     public static void Initialise()
     {
-        if (onBillerReady != null) onBillerReady(errors.Count == 0 ? UnibillState.SUCCESS : UnibillState.SUCCESS_WITH_ERRORS);
+        if (onBillerReady != null) onBillerReady(UnibillState.SUCCESS);
     }
 
     // The player cannot pay here: the store answers that the purchase failed.
     public static void initiatePurchase(string itemId, string developerPayload)
     {
-        PurchasableItem item = Item(itemId);
-        errors.Add("Purchase of " + itemId + " was not paid");
-        if (onPurchaseFailed != null) onPurchaseFailed(item);
+        if (onPurchaseFailed != null) onPurchaseFailed(Item(itemId));
     }
 
     // This player never bought anything, so the store has nothing to restore and reports nothing.

@@ -1,7 +1,8 @@
 // Stand-in for the car physics kit the game's cars are built with (Drivetrain, AxisCarController,
 // Axles, Wheel, CarDynamics, SoundController, CarCameras): a straight-line model. Each physics step
-// the engine's torque goes through the clutch and the gearing to the driven (rear) wheels; the rear
-// tyres' grip limits the force on the car's Rigidbody, and torque beyond it spins the wheels.
+// the engine's torque, less its friction, goes through the clutch and the gearing to the driven (rear)
+// wheels; the rear tyres' grip, on the weight that acceleration moves onto them, limits the force on the
+// car's Rigidbody, and torque beyond it spins the wheels.
 using UnityEngine;
 
 // Engine, clutch and gearbox; runs the model every physics step.
@@ -10,10 +11,11 @@ public class Drivetrain : MonoBehaviour
 	const float RpmToRad = Mathf.PI / 30f;
 	const float IdleRPM = 900f;
 	const float TorquePeakRPM = 5500f;
-	const float EngineInertia = 0.2f;     // kg m2, crank and flywheel
-	const float EngineFriction = 0.12f;   // share of maxTorque lost at TorquePeakRPM with the throttle shut
-	const float WheelRadius = 0.34f;
-	const float RearLoad = 0.55f;         // share of the weight on the rear axle
+	const float EngineInertia = 0.1f;     // kg m2, crank and flywheel
+	const float EngineFriction = 120f;    // Nm lost to friction and pumping at TorquePeakRPM, growing with the revs
+	const float WheelRadius = 0.4f;
+	const float RearLoad = 0.55f;         // share of the weight on the rear axle standing still
+	const float LoadTransfer = 0.45f;     // share of the weight moving to the rear per g of acceleration
 	const float BrakeDecel = 1.2f;        // g the brakes can give
 
 	public float[] gearRatios = new float[] { -3f, 0f, 3.6f, 2.6f, 2f, 1.7f, 1.3f, 1f }; // reverse, neutral, 1st..6th
@@ -28,6 +30,7 @@ public class Drivetrain : MonoBehaviour
 	public bool isNetworkedCar;
 
 	float limiterTimer;
+	float lastSpeed;
 
 	public Wheel[] poweredWheels { get { return GetComponent<Axles>().rearAxle.wheels; } }
 
@@ -37,8 +40,11 @@ public class Drivetrain : MonoBehaviour
 		float turning = Mathf.Abs(engineSpeed) / RpmToRad;
 		float x = (turning - TorquePeakRPM) / TorquePeakRPM;
 		float full = Mathf.Min(maxTorque * Mathf.Max(0f, 1f - 0.4f * x * x), maxPower * 1000f / (Mathf.Max(turning, IdleRPM) * RpmToRad));
-		return throttle * full - (1f - throttle) * maxTorque * EngineFriction * engineSpeed / (TorquePeakRPM * RpmToRad);
+		return throttle * full - EngineFriction * turning / TorquePeakRPM * Mathf.Sign(engineSpeed);
 	}
+
+	// What a tyre can push with, per newton of load: street tyres (grip factor 2) about 0.9, full slicks (5) 2.7.
+	static float Friction(Wheel wheel) { return Mathf.Max(0f, 0.6f * (wheel.forwardGripFactor - 0.5f)); }
 
 	void FixedUpdate()
 	{
@@ -59,15 +65,19 @@ public class Drivetrain : MonoBehaviour
 		if (rpm >= maxRPM || limiterTimer > 0f) throttle = 0f;
 		limiterTimer -= dt;
 
+		// Acceleration moves weight onto the rear tyres.
+		float rearLoad = Mathf.Clamp(RearLoad + LoadTransfer * (v - lastSpeed) / dt / 9.81f, 0f, 1f);
+		lastSpeed = v;
+
 		// Driven wheels, and the engine through the clutch when it is in.
 		float w = 0f, wheelInertia = 0f, grip = 0f, frontGrip = 0f;
 		foreach (Wheel wheel in rear)
 		{
 			w += wheel.angularVelocity / rear.Length;
 			wheelInertia += wheel.rotationalInertia;
-			grip += wheel.forwardGripFactor * RearLoad * m * 9.81f / rear.Length;
+			grip += Friction(wheel) * rearLoad * m * 9.81f / rear.Length;
 		}
-		foreach (Wheel wheel in front) frontGrip += wheel.forwardGripFactor * (1f - RearLoad) * m * 9.81f / front.Length;
+		foreach (Wheel wheel in front) frontGrip += Friction(wheel) * (1f - rearLoad) * m * 9.81f / front.Length;
 
 		float ratio = gear >= 0 && gear < gearRatios.Length ? gearRatios[gear] * finalDriveRatio : 0f;
 		bool engaged = !input.clutchDisengaged && ratio != 0f;

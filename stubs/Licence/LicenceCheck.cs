@@ -1,13 +1,9 @@
 // Stand-in for the game maker's licence server, which checks the unlock code of a requireKey build.
-// It always refuses: no code has been issued to this machine, so no code is valid.
-using System.Collections.Generic;
-
+// The server has issued no code for this device, so it refuses every code it is sent.
 public static class LicenceCheck
 {
-    static readonly HashSet<string> issuedCodes = new HashSet<string>();
-
     public static bool IsValid(string code)
     {
-        return issuedCodes.Contains(code);
+        return false;
     }
 }

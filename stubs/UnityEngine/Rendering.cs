@@ -38,6 +38,9 @@ namespace UnityEngine
             return properties.TryGetValue(property, out value) ? (T)value : fallback;
         }
 
+        // What the game has set on it (the host's look shows it).
+        public IEnumerable<KeyValuePair<string, object>> Properties { get { return properties; } }
+
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 

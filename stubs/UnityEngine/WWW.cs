@@ -1,5 +1,7 @@
 // Stand-in for Unity's WWW: performs the HTTP request for real on a background task; the game sees
 // the result once isDone. Engine.HostMap points a host name (the web service's) at this machine.
+// Simulated frames run faster than real time, so asking isDone waits for the answer (the service
+// on this machine answers within a frame): a request is done on the frame after it was made.
 using System;
 using System.Net;
 using System.Net.Http;
@@ -46,7 +48,7 @@ namespace UnityEngine
 
         public string url { get; private set; }
 
-        public bool isDone { get { return task.IsCompleted; } }
+        public bool isDone { get { task.Wait(); return true; } }
 
         public string error { get { return isDone ? failure : null; } }
 

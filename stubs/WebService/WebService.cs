@@ -66,6 +66,12 @@ public class WebService
         get { lock (store) return new List<string>(store.ErrorReports); }
     }
 
+    // The balance snapshots received, oldest first: "Cash 1000, Gold 0, Rep 50, IsMember False".
+    public List<string> BalanceSnapshots
+    {
+        get { lock (store) return store.Balances.Select(b => string.Join(", ", new[] { "Cash", "Gold", "Rep", "IsMember" }.Select(k => k + " " + b[k]))).ToList(); }
+    }
+
     // Starts listening on http://127.0.0.1:port/ and returns the port.
     public int Start()
     {
