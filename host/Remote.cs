@@ -7,7 +7,7 @@ using System.Linq;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.Chat;
 
-public static class Remote
+public static partial class Remote
 {
     public static WebService Service;
 
@@ -48,7 +48,27 @@ public static class Remote
                     if (pair.Length < 2 || room[pair[0]] == null) throw new HostError("no room property " + pair[0]);
                     room[pair[0]] = Convert.ChangeType(pair[1], room[pair[0]].GetType(), CultureInfo.InvariantCulture);
                 }
+                Hosting(room);
                 output.WriteLine("room: " + PhotonServer.RemoteCreateRoom(words[1], room));
+                Hosted(room);
+                break;
+            case "car":
+                Need(words, 2, "remote car RESOURCE [POWER WEIGHT GRIP]");
+                Car(words);
+                break;
+            case "join":
+                Need(words, 2, "remote join NAME [PLAYERID] [DIAL]");
+                Join(words);
+                break;
+            case "run":
+                Run(words);
+                break;
+            case "rpc":
+                Need(words, 2, "remote rpc METHOD [ARG ...]");
+                PhotonServer.RemoteRpc(PhotonTargets.Others, words[1], words.Skip(2).ToArray<object>());
+                break;
+            case "leave":
+                Leave();
                 break;
             default:
                 throw new HostError("unknown remote verb: " + string.Join(" ", words));

@@ -47,6 +47,7 @@ public static partial class Scene
         BuildGarage(ui, Screen("Main"), controller);
         BuildBoxes(ui, controller);
         BuildRaceScreens(ui, controller, Screen);
+        BuildMultiplayer(controller, Screen("Host"));
         BuildGarageScreens(ui, controller, Screen);
         BuildWrapShop(ui, controller);
         BuildAccount(Screen("Settings"), Screen("Leaderboards"));

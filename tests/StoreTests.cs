@@ -97,7 +97,7 @@ public class StoreTests
         using (Game game = new Game(data, requireKey: true))
         {
             Assert.Contains("UI/EnterCode/message: Enter your unlock code", game.Do("show UI/EnterCode"));
-            string shown = game.Do("click EnterPINScreen Entry1", "click EnterPINScreen Entry2", "click EnterPINScreen Done",
+            string shown = game.Do("click EnterPINScreen Entry 1", "click EnterPINScreen Entry 2", "click EnterPINScreen Done",
                 "click EnterPINScreen Cancel", "show UI/EnterCode");
             Assert.Contains("UI/EnterCode/message: That code is not valid", shown);
             // A run raced behind the lock screen is not submitted.
