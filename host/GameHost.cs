@@ -6,7 +6,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using ExitGames.Client.Photon.Chat;
 using UnityEngine;
 
 public class GameHost : IDisposable
@@ -16,14 +15,13 @@ public class GameHost : IDisposable
     Vector3 pointer;
     WebService service;
 
-    /// <summary>The device runs a requireKey build: the game asks for its unlock code.</summary>
-    public bool RequireKey;
-
-    public GameHost(string dataFolder, bool quiet, TextWriter output)
+    /// <param name="requireKey">the device runs a requireKey build: the game asks for its unlock code</param>
+    public GameHost(string dataFolder, bool quiet, bool requireKey, TextWriter output)
     {
         this.dataFolder = dataFolder;
         this.output = output;
         Engine.Quiet = quiet;
+        Scene.RequireKey = requireKey;
     }
 
     public void Start()
@@ -31,7 +29,6 @@ public class GameHost : IDisposable
         service = new WebService(dataFolder == null ? null : Path.Combine(dataFolder, "webservice.json"));
         Engine.HostMap["logs.example"] = "127.0.0.1:" + service.Start();
         Remote.Service = service;
-        Scene.RequireKey = RequireKey;
         Engine.DataFolder = dataFolder;
         Prefabs.Register();
         Engine.RegisterScene("Boot", () => new GameObject("Boot").AddComponent<Loading>());
@@ -216,11 +213,10 @@ public class GameHost : IDisposable
     static void TypeText(string path, string text)
     {
         GameObject target = FindObject(path);
-        UIInput input = target.GetComponent<UIInput>();
-        if (input != null) input.value = text;
-        else if (target.GetComponent<UILabel>() != null) target.GetComponent<UILabel>().text = text;
-        else if (target.GetComponent<UISlider>() != null) target.GetComponent<UISlider>().value = float.Parse(text, CultureInfo.InvariantCulture);
-        else if (target.GetComponent<ColorPickerUnityUI>() != null) target.GetComponent<ColorPickerUnityUI>().value = ParseColor(text);
+        if (target.GetComponent<UIInput>() is UIInput input) input.value = text;
+        else if (target.GetComponent<UILabel>() is UILabel label) label.text = text;
+        else if (target.GetComponent<UISlider>() is UISlider slider) slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+        else if (target.GetComponent<ColorPickerUnityUI>() is ColorPickerUnityUI picker) picker.value = ParseColor(text);
         else throw new HostError(path + " takes no text");
     }
 
@@ -268,7 +264,7 @@ public class GameHost : IDisposable
     {
         return material.name + string.Concat(material.Properties.Select(p => " " + p.Key + " " + (p.Value switch
         {
-            Color c => "[" + string.Join(",", new[] { c.r, c.g, c.b }.Select(v => Mathf.RoundToInt(v * 255))) + "]",
+            Color c => Rgb(c),
             float f => f.ToString("0.###", CultureInfo.InvariantCulture),
             Vector2 v => v.x.ToString("0.###", CultureInfo.InvariantCulture) + "," + v.y.ToString("0.###", CultureInfo.InvariantCulture),
             Texture texture => texture.name,
@@ -286,10 +282,10 @@ public class GameHost : IDisposable
     // A button's text takes the colour of its state (e.g. a setting's On or Off): shown as [r,g,b].
     static string Tint(UILabel label)
     {
-        Color c = label.color;
-        if (label.GetComponent<UIButton>() == null || c == Color.white) return string.Empty;
-        return " [" + string.Join(",", new[] { c.r, c.g, c.b }.Select(v => Mathf.RoundToInt(v * 255))) + "]";
+        return label.GetComponent<UIButton>() == null || label.color == Color.white ? string.Empty : " " + Rgb(label.color);
     }
+
+    static string Rgb(Color c) { return "[" + string.Join(",", new[] { c.r, c.g, c.b }.Select(v => Mathf.RoundToInt(v * 255))) + "]"; }
 
     static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 }

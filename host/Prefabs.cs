@@ -28,11 +28,16 @@ public static class Prefabs
         }
         foreach (string place in new[] { "Warehouse", "World", "CityStreet", "Airport" })
         {
-            GameObject track = new GameObject("TrackAccessories_" + place);
-            track.AddComponent<LOD>().levels = new[] { Child(track, "Low"), Child(track, "Medium"), Child(track, "High") };
-            Engine.RegisterResource(track.name, track);
+            Engine.RegisterResource("TrackAccessories_" + place, Lod(new GameObject("TrackAccessories_" + place)));
         }
         Engine.MakingAssets = false;
+    }
+
+    // A track's scenery in three levels of detail.
+    public static GameObject Lod(GameObject scenery)
+    {
+        scenery.AddComponent<LOD>().levels = new[] { Child(scenery, "Low"), Child(scenery, "Medium"), Child(scenery, "High") };
+        return scenery;
     }
 
     static void Asset(string name, int materials)

@@ -18,9 +18,8 @@ public static class Program
             else script = args[i];
         }
         TextReader input = script == null ? Console.In : new StreamReader(script);
-        using (GameHost host = new GameHost(data, quiet, Console.Out))
+        using (GameHost host = new GameHost(data, quiet, requireKey, Console.Out))
         {
-            host.RequireKey = requireKey;
             host.Start();
             string line;
             while ((line = input.ReadLine()) != null)

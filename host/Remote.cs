@@ -48,9 +48,7 @@ public static partial class Remote
                     if (pair.Length < 2 || room[pair[0]] == null) throw new HostError("no room property " + pair[0]);
                     room[pair[0]] = Convert.ChangeType(pair[1], room[pair[0]].GetType(), CultureInfo.InvariantCulture);
                 }
-                Hosting(room);
-                output.WriteLine("room: " + PhotonServer.RemoteCreateRoom(words[1], room));
-                Hosted(room);
+                output.WriteLine("room: " + Host(words[1], room));
                 break;
             case "car":
                 Need(words, 2, "remote car RESOURCE [POWER WEIGHT GRIP]");

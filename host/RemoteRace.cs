@@ -9,6 +9,7 @@
 // timeslip at the finish.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using ExitGames.Client.Photon;
 using UnityEngine;
@@ -33,7 +34,7 @@ public static partial class Remote
         GameObject prefab = Resources.Load(words[1]) as GameObject;
         if (prefab == null) throw new HostError("no car " + words[1]);
         car = words[1];
-        float[] given = words.Skip(2).Select(w => float.Parse(w, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        float[] given = words.Skip(2).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
         power = given.Length > 0 ? given[0] : prefab.GetComponent<Drivetrain>().maxPower;
         weight = given.Length > 1 ? given[1] : prefab.GetComponent<Rigidbody>().mass;
         grip = given.Length > 2 ? given[2] : prefab.GetComponent<Axles>().rearAxle.forwardGripFactor;
@@ -49,16 +50,14 @@ public static partial class Remote
     }
 
     // `remote host`: the room's dial-in before it is made, then the device enters it as the host.
-    static void Hosting(Hashtable properties)
+    static string Host(string name, Hashtable properties)
     {
         if (power == 0f) Car(new[] { "car", car });
         properties["dial"] = Dial(properties, (float)properties["dial"]);
-    }
-
-    static void Hosted(Hashtable properties)
-    {
+        string made = PhotonServer.RemoteCreateRoom(name, properties);
         sentFrom = PhotonServer.Sent.Count;
         Enter(properties["racerName"].ToString(), (int)properties["playerId"], (int)properties["lane"], properties, properties, (float)properties["dial"]);
+        return made;
     }
 
     // `remote join NAME [PLAYERID] [DIAL]`: the device joins the room the player hosts, in a stock combo.
@@ -67,7 +66,7 @@ public static partial class Remote
         if (power == 0f) Car(new[] { "car", car });
         if (!PhotonNetwork.inRoom || !PhotonServer.RemoteJoin(words[1])) throw new HostError("the player hosts no open race");
         Hashtable properties = PhotonNetwork.room.customProperties;
-        float said = words.Length > 3 ? float.Parse(words[3], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+        float said = words.Length > 3 ? float.Parse(words[3], CultureInfo.InvariantCulture) : 0f;
         sentFrom = PhotonServer.Sent.FindLastIndex(m => m.Name == "CreateRoom");
         Enter(words[1], words.Length > 2 ? int.Parse(words[2]) : 0, 1 - (int)properties["lane"], properties, RoomProperties(words[1]), Dial(properties, said));
     }
@@ -98,7 +97,7 @@ public static partial class Remote
     static void Run(string[] words)
     {
         if (room == null || viewId == 0) throw new HostError("the other racer is in no race");
-        reaction = words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 0.5f;
+        reaction = words.Length > 1 ? float.Parse(words[1], CultureInfo.InvariantCulture) : 0.5f;
         slip = Compute((int)room["distance"]);
         stage = 1;
         rolledAt = Time.time;

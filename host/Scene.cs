@@ -9,7 +9,8 @@ public static partial class Scene
 {
     static readonly string[] ScreenNames =
     {
-        "Main", "Race", "Tune", "Upgrade", "Play", "RaceOver", "Settings", "Leaderboards", "Host", "BuyCoins", "Credits", "DynoRoom"
+        "Main", "Race", "Tune", "Upgrade", "Play", "RaceOver", "Settings", "Leaderboards", "Host", "BuyCoins", "Credits", "DynoRoom",
+        "WrapShop" // hidden when another screen shows, which saves the wrap into the car
     };
 
     public static void BuildTrackWork()
@@ -22,13 +23,12 @@ public static partial class Scene
         Single(network.AddComponent<MultiplayerManager>());
 
         GameObject ui = new GameObject("UI");
-        UIController controller = Single(ui.AddComponent<UIController>());
+        UIController controller = ui.AddComponent<UIController>();
 
         GameObject services = new GameObject("Services");
-        Single(services.AddComponent<CommunicationHandler>());
-        Single(services.AddComponent<CommunicationUIHandler>());
-        CloudManager cloud = Single(services.AddComponent<CloudManager>());
-        cloud.waitingIcon = Child(ui, "WaitingIcon", false);
+        services.AddComponent<CommunicationHandler>();
+        services.AddComponent<CommunicationUIHandler>();
+        Single(services.AddComponent<CloudManager>());
         services.AddComponent<UnibillProxy>();
         services.AddComponent<GlobalLogging>();
         services.AddComponent<EventSystem>();
@@ -39,8 +39,7 @@ public static partial class Scene
         uiCamera.transform.localPosition = new Vector3(0f, 0f, -10f);
         controller.uiCamera = uiCamera;
 
-        GameObject[] screens = ScreenNames.Select(n => Child(ui, n, false)).ToArray();
-        controller.screens = screens;
+        GameObject[] screens = controller.screens = ScreenNames.Select(n => Child(ui, n, false)).ToArray();
         GameObject Screen(string name) => screens.First(s => s.name == name);
 
         BuildHeader(ui, controller);
@@ -48,10 +47,10 @@ public static partial class Scene
         BuildBoxes(ui, controller);
         BuildRaceScreens(ui, controller, Screen);
         BuildMultiplayer(controller, Screen("Host"));
-        BuildGarageScreens(ui, controller, Screen);
-        BuildWrapShop(ui, controller);
+        BuildGarageScreens(controller, Screen);
+        BuildWrapShop(ui, controller, Screen("WrapShop"));
         BuildAccount(Screen("Settings"), Screen("Leaderboards"));
-        BuildTrack(controller);
+        BuildStrip(controller);
 
         Single(Screen("DynoRoom").AddComponent<DynoRoomScreen>());
         Label(Screen("Credits"), "Title", "No Limit Drag Racing");
@@ -59,10 +58,7 @@ public static partial class Scene
         BuildStore(Screen("BuyCoins"), Screen("RaceOver"), controller);
         Label(Screen("DynoRoom"), "Title", "Dyno Room");
 
-        foreach (GameObject root in new[] { network, ui, services })
-        {
-            WireAll(root, true);
-        }
+        foreach (GameObject root in new[] { network, ui, services, controller.track, controller.carCamera }) WireAll(root, true);
     }
 
     static void BuildHeader(GameObject ui, UIController controller)
@@ -71,15 +67,12 @@ public static partial class Scene
         controller.cash = Child<UILabel>(controller.header, "Cash");
         controller.gold = Child<UILabel>(controller.header, "Gold");
         controller.rep = Child<UILabel>(controller.header, "Rep");
-        controller.topHeader = Child(ui, "TopHeader");
-        controller.background = Child(ui, "Background");
         controller.notificationHeader = Child(ui, "Notification", false);
         controller.notificationLabel = Child<UILabel>(controller.notificationHeader, "Text");
     }
 
     static void BuildGarage(GameObject ui, GameObject main, UIController controller)
     {
-        controller.homeUI = Child(main, "Home");
         controller.tutorialNag = Child(main, "TutorialNag", false);
         Label(controller.tutorialNag, "Text", "New to drag racing? Take the tutorial: Now, Later or Never");
         controller.noCar = Child(main, "NoCar", false);
@@ -99,20 +92,16 @@ public static partial class Scene
         Label(controller.vehicleActive, "Text", "Your car");
         controller.comingSoon = Child(controller.vehicleUI, "ComingSoon", false);
         Label(controller.comingSoon, "Text", "Coming soon");
-        controller.rightAnchor = Child(controller.vehicleUI, "Next");
-        controller.leftAnchor = Child(controller.vehicleUI, "Previous");
         controller.wrapShopButton = Child(controller.vehicleUI, "WrapShop", false);
         controller.repairSection = Child(ui, "Repair", false);
         controller.engineState = Child<UILabel>(controller.repairSection, "Engine");
         controller.tiresState = Child<UILabel>(controller.repairSection, "Tires");
         controller.repairCost = Child<UILabel>(controller.repairSection, "Cost");
         controller.repairCostGold = Child<UILabel>(controller.repairSection, "CostGold");
-        controller.colorPicker = Child(ui, "Colors", false);
         controller.customColorPicker = Child<SetCustomColor>(ui, "CustomPaint", false);
 
         GameObject garage = new GameObject("Garage");
         controller.turnTable = Child(garage, "TurnTable");
-        controller.garageCamera = Child(garage, "Camera").transform;
         controller.sun = Child<Light>(garage, "Sun").gameObject;
     }
 
@@ -136,10 +125,8 @@ public static partial class Scene
         Label(controller.cancelButton.gameObject, "Text", "Cancel");
         controller.twistedAd = Child(ui, "TwistedAd", false);
         Label(controller.twistedAd, "Text", "Try our other game, Twisted: Download, Later or Never");
-        controller.buyGoldPopUp = Child(ui, "BuyGoldPopUp", false);
         controller.enterCode = Child(ui, "EnterCode", false);
         controller.enterCode.AddComponent<EnterPINScreen>();
-        controller.loadingScreen = Child(ui, "Loading", false);
         controller.pauseScreen = Child(ui, "Pause", false);
         Label(controller.pauseScreen, "Text", "Paused");
         controller.quitWarning = Child(ui, "QuitWarning", false);
@@ -160,20 +147,5 @@ public static partial class Scene
         FriendLine line = friendsList.friendLineTemplate.AddComponent<FriendLine>();
         line.name = Child<UILabel>(friendsList.friendLineTemplate, "Name");
         line.status = Child<UILabel>(friendsList.friendLineTemplate, "Status");
-        controller.friendsListScreen = friendsList;
-    }
-
-    static void BuildTrack(UIController controller)
-    {
-        GameObject track = new GameObject("Track");
-        controller.track = track;
-        GameObject carCamera = new GameObject("CarCamera");
-        carCamera.AddComponent<Camera>();
-        carCamera.AddComponent<AudioListener>();
-        Single(carCamera.AddComponent<CarCameras>());
-        controller.carCamera = carCamera;
-        BuildStrip(controller);
-        WireAll(track, true);
-        WireAll(carCamera, true);
     }
 }

@@ -22,17 +22,16 @@ public static partial class Scene
         ("fuelRate", 3, -20f, 20f, 1f, "0"), ("ignitionTiming", 3, -20f, 20f, 1f, "0")
     };
 
-    static void BuildGarageScreens(GameObject ui, UIController controller, Func<string, GameObject> screen)
+    static void BuildGarageScreens(UIController controller, Func<string, GameObject> screen)
     {
         GameObject upgrade = screen("Upgrade");
-        UpgradeListHandler upgrades = Single(upgrade.AddComponent<UpgradeListHandler>());
+        UpgradeListHandler upgrades = upgrade.AddComponent<UpgradeListHandler>();
         upgrades.mainScreen = Child(upgrade, "Main");
         Label(upgrades.mainScreen, "Text", "Engine, Exhaust, Forced Induction, Chassis, Driveline, Tires, Style or Bundles");
         upgrades.styleSubMenu = Child(upgrade, "Style", false);
         Label(upgrades.styleSubMenu, "Text", "Body Style, Body Accessories, Wheels, Wheel Colors or Bead Locks");
         upgrades.list = List(Child(upgrade, "Parts"));
         upgrades.list.spacing = 1f;
-        upgrades.list.recycle = true;
         upgrades.bundles = Child(upgrade, "Bundles", false);
         GameObject beginner = Child(upgrades.bundles, "Beginner"), dabbler = Child(upgrades.bundles, "Dabbler"), pro = Child(upgrades.bundles, "Pro");
         upgrades.beginnerCashCost = Child<UILabel>(beginner, "Cash");
@@ -42,35 +41,24 @@ public static partial class Scene
         upgrades.proCashCost = Child<UILabel>(pro, "Cash");
         upgrades.proGoldCost = Child<UILabel>(pro, "Gold");
 
-        // The part panel is a prefab: the list shows its clones.
-        Engine.MakingAssets = true;
-        GameObject part = new GameObject("Part");
-        ModificationDisplay display = part.AddComponent<ModificationDisplay>();
-        display.buyNowButton = Label(part, "BuyNow", "Buy now").gameObject;
-        display.installNowButton = Label(part, "InstallNow", "Install").gameObject;
-        display.installedLabel = Label(part, "Installed", "Installed").gameObject;
-        Label(display.installedLabel, "Uninstall", "Uninstall");
-        display.orLabel = Label(part, "Or", "or").gameObject;
-        display.membersOnly = Label(part, "MembersOnly", "Cash for members only").gameObject;
-        display.goldOnly = Label(part, "GoldOnly", "Gold only").gameObject;
-        WireAll(part, false);
-        Engine.MakingAssets = false;
-        upgrades.panelPrefab = part;
+        upgrades.panelPrefab = Row<ModificationDisplay>("Part", display =>
+        {
+            GameObject part = display.gameObject;
+            display.buyNowButton = Label(part, "BuyNow", "Buy now").gameObject;
+            display.installNowButton = Label(part, "InstallNow", "Install").gameObject;
+            display.installedLabel = Label(part, "Installed", "Installed").gameObject;
+            Label(display.installedLabel, "Uninstall", "Uninstall");
+            display.orLabel = Label(part, "Or", "or").gameObject;
+            display.membersOnly = Label(part, "MembersOnly", "Cash for members only").gameObject;
+            display.goldOnly = Label(part, "GoldOnly", "Gold only").gameObject;
+        });
 
         GameObject tune = screen("Tune");
-        TuneScreen tuneScreen = Single(tune.AddComponent<TuneScreen>());
+        TuneScreen tuneScreen = tune.AddComponent<TuneScreen>();
         tuneScreen.screens = new[] { "Drivetrain", "Suspension", "Launch", "Engine" }.Select(n => Child(tune, n, false)).ToArray();
         foreach (var s in TuneSliders)
         {
-            TuningSlider slider = Child<TuningSlider>(tuneScreen.screens[s.screen], s.field);
-            slider.minRatio = s.min;
-            slider.maxRatio = s.max;
-            slider.step = s.step;
-            slider.labelFormat = s.format;
-            slider.mySlider = Child<UISlider>(slider.gameObject, "Slider");
-            slider.valueLabel = Child<UILabel>(slider.gameObject, "Value");
-            slider.mySlider.onChange.Add(new EventDelegate(slider, "ValueChange"));
-            typeof(TuneScreen).GetField(s.field).SetValue(tuneScreen, slider);
+            typeof(TuneScreen).GetField(s.field).SetValue(tuneScreen, Tuning(tuneScreen.screens[s.screen], s.field, s.min, s.max, s.step, s.format));
         }
         tuneScreen.transmissionBlock = Label(tuneScreen.screens[0], "Locked", "Buy the Adjustable Transmission ($5,000) to tune the gears").gameObject;
         tuneScreen.suspensionBlock = Label(tuneScreen.screens[1], "Locked", "Buy the Adjustable Suspension ($1,500) to tune it").gameObject;
@@ -86,5 +74,20 @@ public static partial class Scene
         paint.r = Child<UISlider>(paint.gameObject, "Red");
         paint.g = Child<UISlider>(paint.gameObject, "Green");
         paint.b = Child<UISlider>(paint.gameObject, "Blue");
+    }
+
+    // A slider from min to max in steps, its value shown in the format; a new slider stands at 1.
+    static TuningSlider Tuning(GameObject parent, string name, float min, float max, float step, string format, float start = 1f)
+    {
+        TuningSlider slider = Child<TuningSlider>(parent, name);
+        slider.minRatio = min;
+        slider.maxRatio = max;
+        slider.step = step;
+        slider.labelFormat = format;
+        slider.mySlider = Child<UISlider>(slider.gameObject, "Slider");
+        slider.mySlider.value = start;
+        slider.valueLabel = Child<UILabel>(slider.gameObject, "Value");
+        slider.mySlider.onChange.Add(new EventDelegate(slider, "ValueChange"));
+        return slider;
     }
 }

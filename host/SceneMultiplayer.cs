@@ -31,7 +31,7 @@ public static partial class Scene
             typeof(MultiplayerScreen).GetField(name.ToLower() + "Count").SetValue(screen, count);
         }
 
-        HostScreen form = host.GetComponent<HostScreen>();
+        HostScreen form = Single(host.AddComponent<HostScreen>());
         form.title = Child<UILabel>(host, "Title");
         form.wager = Field(host, "Wager");
         form.raceTypeOptions = Child(host, "RaceType");

@@ -1,5 +1,5 @@
-// The TrackWork scene's screens: race, results and hosting,
-// the race controls, and the drag strip with its timing.
+// The TrackWork scene's screens: race (career, quick races, test and tune), results and the race
+// controls.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -10,7 +10,7 @@ public static partial class Scene
     static void BuildRaceScreens(GameObject ui, UIController controller, Func<string, GameObject> screen)
     {
         GameObject race = screen("Race");
-        RaceScreen raceScreen = Single(race.AddComponent<RaceScreen>());
+        RaceScreen raceScreen = race.AddComponent<RaceScreen>();
         controller.raceScreen = raceScreen;
         GameObject career = Child(race, "Career");
         GameObject multiplayer = Child(race, "Multiplayer");
@@ -19,42 +19,33 @@ public static partial class Scene
         raceScreen.careerRaceGroups = Child(career, "Groups");
         RaceGroupListHandler groups = raceScreen.careerRaceGroups.AddComponent<RaceGroupListHandler>();
         groups.list = List(raceScreen.careerRaceGroups);
-        groups.list.recycle = true;
         groups.panelPrefab = Row<RaceGroupDisplay>("Group");
         raceScreen.careerRaces = Child(career, "Races", false);
         CareerRaceListHandler careerRaces = Single(career.AddComponent<CareerRaceListHandler>());
         careerRaces.list = List(raceScreen.careerRaces);
-        careerRaces.list.recycle = true;
         careerRaces.panelPrefab = Row<CareerRaceDisplay>("Race");
-        controller.careerRaceList = careerRaces;
-        raceScreen.multiplayerScreen = Single(multiplayer.AddComponent<MultiplayerScreen>());
-
-        Single(screen("Host").AddComponent<HostScreen>());
+        raceScreen.multiplayerScreen = multiplayer.AddComponent<MultiplayerScreen>();
 
         BuildRaceOver(controller, screen("RaceOver"));
         BuildPlay(ui, controller, screen("Play"));
-        controller.wrapShop = Child(ui, "WrapShop", false);
-        Single(controller.wrapShop.AddComponent<SetWrapProperties>());
-        controller.wrapShop.AddComponent<WrapScreen>();
-        controller.vehicleColorPicker = Child<ColorPickerUnityUI>(Child(controller.colorPicker, "Picker"), "Picker");
-        controller.replayManager = Child<Replay>(ui, "Recorder");
-        controller.replayManagerReplay = Child<Replay>(ui, "Replayer");
     }
 
     static ItemList List(GameObject parent)
     {
         ItemList list = Child<ItemList>(parent, "List");
         list.parentPanel = Child(list.gameObject, "Panel");
+        list.recycle = true;
         return list;
     }
 
-    // A list's row is a prefab: the list shows its clones, with the lock over a locked one.
-    static GameObject Row<T>(string name) where T : MonoBehaviour
+    // A list's row (a grid's cell) is a prefab: the list shows its clones, with the lock over a locked one.
+    static GameObject Row<T>(string name, Action<T> build = null) where T : MonoBehaviour
     {
         Engine.MakingAssets = true;
         GameObject row = new GameObject(name);
         T item = row.AddComponent<T>();
         typeof(T).GetField("lockedScreen")?.SetValue(item, Label(row, "Locked", "Locked").gameObject);
+        build?.Invoke(item);
         WireAll(row, false);
         Engine.MakingAssets = false;
         return row;
@@ -90,7 +81,7 @@ public static partial class Scene
     // The results: both timeslips row by row (yours, theirs), the winner, the money and the car's wear.
     static void BuildRaceOver(UIController controller, GameObject raceOver)
     {
-        DisplayResults results = Single(raceOver.AddComponent<DisplayResults>());
+        DisplayResults results = raceOver.AddComponent<DisplayResults>();
         controller.displayResultsScript = results;
         GameObject slip = Child(raceOver, "Timeslip");
         foreach (string row in new[] { "dialIn Dial-in", "rt Reaction", "sixty 60 ft", "sixSixtyET", "sixSixtyMPH", "quarterET", "quarterMPH", "overUnder Over/under", "runFPS Frames/s" })
@@ -144,7 +135,6 @@ public static partial class Scene
         controller.gear = Child<UILabel>(controls, "Gear");
         controller.speed = Child<UILabel>(controls, "Speed");
         controller.parachuteUI = Label(controls, "Parachutes", "Parachutes").gameObject;
-        controller.parachuteHandle = Child(controller.parachuteUI, "Handle").transform;
         controller.dialLabel = Child(controls, "Dials", false);
         controller.leftDial = Child<UILabel>(controller.dialLabel, "Left");
         controller.rightDial = Child<UILabel>(controller.dialLabel, "Right");

@@ -1,5 +1,5 @@
 // The drag strip: the race's timing and setup, the start line with its beams, the tree and the
-// timing boards beside the lanes, the tracks of each location and the race camera's start.
+// timing boards beside the lanes, the tracks of each location, the race camera and its start.
 using UnityEngine;
 using static Wiring;
 
@@ -9,11 +9,13 @@ public static partial class Scene
 
     static void BuildStrip(UIController controller)
     {
-        GameObject strip = controller.track;
+        GameObject strip = controller.track = new GameObject("Track");
+        GameObject carCamera = controller.carCamera = new GameObject("CarCamera");
+        carCamera.AddComponent<Camera>();
+        carCamera.AddComponent<AudioListener>();
+        Single(carCamera.AddComponent<CarCameras>());
         RaceTiming timing = Single(strip.AddComponent<RaceTiming>());
-        controller.timing = timing;
         RaceSetup setup = Single(strip.AddComponent<RaceSetup>());
-        controller.raceSetup = setup;
         setup.track = strip;
         timing.vehicleContact = new Transform[2];
 
@@ -33,13 +35,11 @@ public static partial class Scene
             timing.leftLights[i] = Child<MeshRenderer>(tree, "Left" + TreeBulbs[i]).gameObject;
             timing.rightLights[i] = Child<MeshRenderer>(tree, "Right" + TreeBulbs[i]).gameObject;
         }
-        setup.redline = Child(controller.tachometer.gameObject, "Redline");
         controller.leftTimingBoard = Child<UILabel>(strip, "LeftBoard");
         controller.rightTimingBoard = Child<UILabel>(strip, "RightBoard");
 
         // The dragways' scenery; the street, warehouse, world and airport scenery loads when a race there starts.
-        setup.trackCity = Child(strip, "City");
-        setup.trackCity.AddComponent<LOD>().levels = new[] { Child(setup.trackCity, "Low"), Child(setup.trackCity, "Medium"), Child(setup.trackCity, "High") };
+        setup.trackCity = Prefabs.Lod(Child(strip, "City"));
     }
 
     static Transform At(GameObject parent, string name, float z)

@@ -9,12 +9,11 @@ public static partial class Scene
     // The wraps' thumbnails; a wrap's own art has the thumbnail's name without "_thumb". "None" is no wrap.
     static readonly string[] WrapThumbs = { "None_thumb", "Wrap1_thumb", "Wrap2_thumb", "Wrap3_thumb" };
 
-    static void BuildWrapShop(GameObject ui, UIController controller)
+    static void BuildWrapShop(GameObject ui, UIController controller, GameObject shop)
     {
-        GameObject shop = controller.wrapShop;
-        WrapScreen screen = shop.GetComponent<WrapScreen>();
-        // Showing another screen hides the shop, which saves the wrap into the car.
-        controller.screens = controller.screens.Concat(new[] { shop }).ToArray();
+        controller.wrapShop = shop;
+        Single(shop.AddComponent<SetWrapProperties>());
+        WrapScreen screen = shop.AddComponent<WrapScreen>();
         Label(controller.wrapShopButton, "Text", "Wrap shop");
         screen.wraps = WrapThumbs.Select(n => (Texture)new Texture2D(1, 1) { name = n }).ToArray();
 
@@ -29,35 +28,17 @@ public static partial class Scene
         Label(screen.buySecondLayerPanel, "Text", "Second layer: free for members, else 10 gold");
 
         GameObject edit = Child(shop, "Edit", false);
-        screen.xOffset = WrapSlider(edit, "xOffset", -1f, 1f, 0.5f);
-        screen.yOffset = WrapSlider(edit, "yOffset", -1f, 1f, 0.5f);
-        screen.xScale = WrapSlider(edit, "xScale", 0.5f, 2.5f, 0.25f);
-        screen.yScale = WrapSlider(edit, "yScale", 0.5f, 2.5f, 0.25f);
+        // Set at the start to no offset and a scale of 1.
+        screen.xOffset = Tuning(edit, "xOffset", -1f, 1f, 0.01f, "0.00", 0.5f);
+        screen.yOffset = Tuning(edit, "yOffset", -1f, 1f, 0.01f, "0.00", 0.5f);
+        screen.xScale = Tuning(edit, "xScale", 0.5f, 2.5f, 0.01f, "0.00", 0.25f);
+        screen.yScale = Tuning(edit, "yScale", 0.5f, 2.5f, 0.01f, "0.00", 0.25f);
         GameObject colour = Child(ui, "WrapColor", false);
         controller.wrapColorPicker = Child<ColorPickerUnityUI>(colour, "Picker");
         screen.controls = new[] { edit, colour };
 
         screen.wrapGrid = Child(shop, "Wraps");
         screen.wrapGrid.AddComponent<UIGrid>();
-        // A wrap's button is a prefab: the grid shows its clones.
-        Engine.MakingAssets = true;
-        GameObject button = new GameObject("Wrap");
-        button.AddComponent<WrapButton>().wrapImage = Child<UITexture>(button, "Image");
-        Engine.MakingAssets = false;
-        screen.wrapInstancePrefab = button;
-    }
-
-    // A slider from min to max, set at the start to no offset or a scale of 1.
-    static TuningSlider WrapSlider(GameObject parent, string name, float min, float max, float start)
-    {
-        TuningSlider slider = Child<TuningSlider>(parent, name);
-        slider.minRatio = min;
-        slider.maxRatio = max;
-        slider.labelFormat = "0.00";
-        slider.mySlider = Child<UISlider>(slider.gameObject, "Slider");
-        slider.mySlider.value = start;
-        slider.valueLabel = Child<UILabel>(slider.gameObject, "Value");
-        slider.mySlider.onChange.Add(new EventDelegate(slider, "ValueChange"));
-        return slider;
+        screen.wrapInstancePrefab = Row<WrapButton>("Wrap", b => b.wrapImage = Child<UITexture>(b.gameObject, "Image"));
     }
 }

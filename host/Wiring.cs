@@ -16,7 +16,7 @@ public static class Wiring
     static readonly HashSet<string> runtime = new HashSet<string>
     {
         "UIController.carCameras", "RaceTiming.playerCarController", "RaceTiming.aiCarController",
-        "MultiplayerManager.networkCar", "SetWrapProperties.wrapControl", "RaceTiming.vehicleContact",
+        "MultiplayerManager.networkCar", "SetWrapProperties.wrapControl",
         "ApplyVehicleStyle.tempHoodScoop", "ApplyVehicleStyle.tempHoodCowl", "ApplyVehicleStyle.wrapControl",
         "ApplyVehicleStyle.hoodWrapControl", "ApplyVehicleStyle.scoopHoodWrapControl", "ApplyVehicleStyle.cowlHoodWrapControl",
         "RaceSetup.trackCityCenter", "RaceSetup.trackWarehouse", "RaceSetup.trackWorld", "RaceSetup.trackAirport", "RaceSetup.ghostCar"
@@ -66,7 +66,7 @@ public static class Wiring
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
             {
-                if (f.IsInitOnly || f.IsNotSerialized || runtime.Contains(t.Name + "." + f.Name)) continue;
+                if (f.IsInitOnly || runtime.Contains(t.Name + "." + f.Name)) continue;
                 object value = f.GetValue(component);
                 Type type = f.FieldType;
                 if (type == typeof(string))

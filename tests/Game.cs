@@ -29,8 +29,7 @@ public sealed class Game : IDisposable
     {
         Data = data ?? Directory.CreateTempSubdirectory("nolimit").FullName;
         Type type = context.LoadFromAssemblyName(new AssemblyName("Host")).GetType("GameHost");
-        host = Activator.CreateInstance(type, Data, true, output);
-        type.GetField("RequireKey").SetValue(host, requireKey);
+        host = Activator.CreateInstance(type, Data, true, requireKey, output);
         Capture(() => type.GetMethod("Start").Invoke(host, null));
     }
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 public enum UnibillState
 {
     SUCCESS,
-    SUCCESS_WITH_ERRORS,
     CRITICAL_ERROR
 }
 

@@ -90,12 +90,6 @@ public class UIButton : MonoBehaviour
     public Color pressed = Color.white;
     public Color disabledColor = Color.white;
 
-    public bool isEnabled
-    {
-        get { return enabled; }
-        set { enabled = value; UpdateColor(value, true); }
-    }
-
     // The button's own widget (its background) takes the colour of its state.
     public void UpdateColor(bool shouldBeEnabled, bool immediate)
     {
@@ -105,7 +99,7 @@ public class UIButton : MonoBehaviour
 
     public void OnClick()
     {
-        if (isEnabled && gameObject.activeInHierarchy) EventDelegate.Execute(onClick);
+        if (enabled && gameObject.activeInHierarchy) EventDelegate.Execute(onClick);
     }
 }
 
@@ -146,12 +140,7 @@ public class UIInput : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public int maxPerLine;
     public float cellWidth = 200f;
-    public float cellHeight = 200f;
     public bool repositionNow;
 
     void Update()
@@ -163,23 +152,14 @@ public class UIGrid : MonoBehaviour
         }
     }
 
-    // Lays out the active children in sibling order, a line at a time, maxPerLine to a line (0: one line).
+    // Lays out the active children in sibling order, on one line.
     public void Reposition()
     {
         int x = 0;
-        int y = 0;
         foreach (Transform child in transform)
         {
             if (!child.gameObject.activeSelf) continue;
-            float z = child.localPosition.z;
-            child.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, z)
-                : new Vector3(cellWidth * y, -cellHeight * x, z);
-            if (++x >= maxPerLine && maxPerLine > 0)
-            {
-                x = 0;
-                ++y;
-            }
+            child.localPosition = new Vector3(cellWidth * x++, 0f, child.localPosition.z);
         }
     }
 }

@@ -165,8 +165,7 @@ public static class PhotonNetwork
     internal static void SendRpc(PhotonView view, string methodName, PhotonTargets target, object[] parameters)
     {
         if (room == null) return;
-        if (target == PhotonTargets.All || target == PhotonTargets.AllBuffered) InvokeRpc(view, methodName, parameters);
-        if (target == PhotonTargets.AllBuffered || target == PhotonTargets.OthersBuffered)
+        if (target == PhotonTargets.OthersBuffered)
         {
             room.buffer.Add(new PhotonServer.Buffered { sender = player.ID, viewId = view.viewID, method = methodName, args = parameters });
         }
@@ -211,20 +210,6 @@ public static class PhotonNetwork
     }
 
     internal static void Later(Action action) { pending.Add(action); }
-
-    internal static void Reset()
-    {
-        pending.Clear();
-        views.Clear();
-        roomList = new RoomInfo[0];
-        connectionState = ConnectionState.Disconnected;
-        insideLobby = false;
-        room = null;
-        autoJoinLobby = true;
-        player.name = string.Empty;
-        player.ID = -1;
-        lastViewId = 0;
-    }
 
     static void Enter(Room joined)
     {

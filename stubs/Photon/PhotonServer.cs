@@ -80,17 +80,6 @@ public static class PhotonServer
     // The last values each of the player's views wrote in OnPhotonSerializeView, by view id.
     public static readonly Dictionary<int, object[]> Streams = new Dictionary<int, object[]>();
 
-    public static void Reset()
-    {
-        rooms.Clear();
-        Sent.Clear();
-        Streams.Clear();
-        remoteRoom = null;
-        remoteViews = 0;
-        remote.ID = -1;
-        PhotonNetwork.Reset();
-    }
-
     // The other device hosts a room; returns its name, or null when the name is taken.
     public static string RemoteCreateRoom(string playerName, Hashtable customProperties, bool visible = true, string roomName = null)
     {
@@ -168,7 +157,7 @@ public static class PhotonServer
     {
         Room inside = remoteRoom;
         if (inside == null) return;
-        if (target == PhotonTargets.AllBuffered || target == PhotonTargets.OthersBuffered)
+        if (target == PhotonTargets.OthersBuffered)
         {
             inside.buffer.Add(new Buffered { sender = remote.ID, method = method, args = args });
         }

@@ -3,7 +3,7 @@
 using System;
 using System.Collections.Generic;
 
-public enum PhotonTargets { All, Others, AllBuffered, OthersBuffered }
+public enum PhotonTargets { Others, OthersBuffered }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace ExitGames.Client.Photon
 {
-    public enum DebugLevel { OFF, ERROR, WARNING, INFO, ALL }
+    public enum DebugLevel { ERROR }
 }
 
 namespace ExitGames.Client.Photon.Chat

@@ -97,11 +97,5 @@ namespace ExitGames.Client.Photon.Chat
         {
             Post(toUserId, fromUserId, toUserId, message);
         }
-
-        public static void Reset()
-        {
-            users.Clear();
-            Sent.Clear();
-        }
     }
 }

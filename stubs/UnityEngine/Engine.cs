@@ -39,7 +39,6 @@ namespace UnityEngine
             public MonoBehaviour target;
             public string method;
             public double due;
-            public float repeat;
         }
 
         static readonly List<GameObject> objects = new List<GameObject>();
@@ -78,7 +77,7 @@ namespace UnityEngine
         {
             Action build;
             if (!scenes.TryGetValue(name, out build)) throw new UnityException("Scene '" + name + "' is not registered");
-            foreach (GameObject root in objects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToArray())
+            foreach (GameObject root in objects.Where(o => o.transform.parent == null).ToArray())
             {
                 DestroyNow(root);
             }
@@ -102,23 +101,6 @@ namespace UnityEngine
                     if (!go.destroyed && go.activeInHierarchy) Activate(go);
                 }
             }
-        }
-
-        /// <summary>Destroys every object and clears the schedules (a fresh device).</summary>
-        public static void Reset()
-        {
-            foreach (GameObject root in objects.Where(o => o.transform.parent == null).ToArray()) DestroyNow(root);
-            objects.Clear();
-            behaviours.Clear();
-            bodies.Clear();
-            coroutines.Clear();
-            invocations.Clear();
-            destroyQueue.Clear();
-            pending.Clear();
-            sceneToLoad = null;
-            QuitRequested = false;
-            Time.timeScale = 1f;
-            Input.Clear();
         }
 
         public static void Run(float seconds)
@@ -184,7 +166,7 @@ namespace UnityEngine
                 {
                     b.started = true;
                     IEnumerator routine = Call(b, "Start") as IEnumerator;
-                    if (routine != null) StartCoroutine(b, routine, "Start");
+                    if (routine != null) StartCoroutine(b, routine);
                 }
             }
         }
@@ -208,7 +190,6 @@ namespace UnityEngine
 
         static void Activate(GameObject go)
         {
-            go.activated = true;
             foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray())
             {
                 if (!b.destroyed && go.activeInHierarchy) Wake(b);
@@ -278,15 +259,15 @@ namespace UnityEngine
             }
         }
 
-        static MethodInfo FindMethod(Type type, string name, int argCount)
+        static MethodInfo FindMethod(Type type, string name)
         {
-            string key = type.FullName + "." + name + "/" + argCount;
+            string key = type.FullName + "." + name;
             MethodInfo found;
             if (methodCache.TryGetValue(key, out found)) return found;
             for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(m => m.Name == name && (argCount < 0 || m.GetParameters().Length == argCount));
+                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == 0);
                 if (found != null) break;
             }
             methodCache[key] = found;
@@ -295,16 +276,7 @@ namespace UnityEngine
 
         internal static object Call(MonoBehaviour b, string name)
         {
-            MethodInfo method = FindMethod(b.GetType(), name, 0);
-            return method == null ? null : Invoke(b, method, null);
-        }
-
-        /// <summary>Calls a method by name as Unity's messages do: with the value when it takes one, else without.</summary>
-        public static object CallByName(MonoBehaviour b, string name, object value)
-        {
-            MethodInfo method = value != null ? FindMethod(b.GetType(), name, 1) : null;
-            if (method != null) return Invoke(b, method, new[] { value });
-            method = FindMethod(b.GetType(), name, 0);
+            MethodInfo method = FindMethod(b.GetType(), name);
             return method == null ? null : Invoke(b, method, null);
         }
 
@@ -321,7 +293,7 @@ namespace UnityEngine
             }
         }
 
-        internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour b, IEnumerator routine)
         {
             if (routine == null) return null;
             if (b.gameObject == null || !b.gameObject.activeInHierarchy)
@@ -329,7 +301,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + b.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine(b, routine, methodName);
+            Coroutine c = new Coroutine(b, routine);
             b.coroutines.Add(c);
             coroutines.Add(c);
             Advance(c);
@@ -392,19 +364,9 @@ namespace UnityEngine
             }
         }
 
-        internal static void ScheduleInvoke(MonoBehaviour b, string method, float delay, float repeat)
+        internal static void ScheduleInvoke(MonoBehaviour b, string method, float delay)
         {
-            invocations.Add(new Invocation { target = b, method = method, due = Time.timeD + delay, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour b, string method)
-        {
-            invocations.RemoveAll(i => i.target == (object)b && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour b, string method)
-        {
-            return invocations.Any(i => i.target == (object)b && i.method == method);
+            invocations.Add(new Invocation { target = b, method = method, due = Time.timeD + delay });
         }
 
         static void RunInvocations()
@@ -412,14 +374,8 @@ namespace UnityEngine
             foreach (Invocation i in invocations.OrderBy(i => i.due).ToArray())
             {
                 if (i.due > Time.timeD) continue;
-                if (i.repeat > 0f) i.due += i.repeat;
-                else invocations.Remove(i);
-                if (i.target.destroyed)
-                {
-                    invocations.Remove(i);
-                    continue;
-                }
-                Call(i.target, i.method);
+                invocations.Remove(i);
+                if (!i.target.destroyed) Call(i.target, i.method);
             }
         }
 
@@ -499,7 +455,6 @@ namespace UnityEngine
         {
             GameObject copy = new GameObject(source.name);
             copy.layer = source.layer;
-            copy.tag = source.tag;
             if (!source.activeSelf) copy.SetActive(false);
             map[source] = copy;
             map[source.transform] = copy.transform;

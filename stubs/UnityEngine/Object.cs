@@ -23,8 +23,6 @@ namespace UnityEngine
             set { objectName = value; }
         }
 
-        public int GetInstanceID() { return instanceId; }
-
         public static bool operator ==(Object a, Object b)
         {
             bool aNull = (object)a == null || a.destroyed;
@@ -67,19 +65,6 @@ namespace UnityEngine
             if ((object)obj != null) Engine.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-
-        public static void DontDestroyOnLoad(Object obj)
-        {
-            GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return FindObjectsOfType<T>().FirstOrDefault();
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return Engine.ActiveObjects().OfType<T>().ToArray();
@@ -95,21 +80,15 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset;
-        internal bool keepOnLoad;
-        internal bool activated;
         bool active = true;
         public int layer;
-        public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name)
         {
             this.name = name;
             isAsset = Engine.MakingAssets;
             AddComponentInternal(new Transform());
             if (!isAsset) Engine.Register(this);
-            foreach (Type t in components) AddComponent(t);
         }
 
         public Transform transform { get { return (Transform)components[0]; } }
@@ -159,27 +138,7 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
-        public T[] GetComponentsInChildren<T>() { return transform.CollectInChildren<T>(false); }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.CollectInChildren<T>(includeInactive); }
-
-        public T GetComponentInChildren<T>() { return transform.FirstInChildren<T>(); }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (MonoBehaviour b in GetComponents<MonoBehaviour>()) Engine.CallByName(b, methodName, value);
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (Object o in Engine.ActiveObjects())
-            {
-                if (o is GameObject go && go.name == name) return go;
-            }
-            return null;
-        }
     }
 
     public class Component : Object
@@ -200,23 +159,11 @@ namespace UnityEngine
             set { if (owner == null) base.name = value; else owner.name = value; }
         }
 
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
-
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
 
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 
-        public T GetComponentInChildren<T>() { return transform.FirstInChildren<T>(); }
-
         public T[] GetComponentsInChildren<T>() { return transform.CollectInChildren<T>(false); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return transform.CollectInChildren<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { owner.SendMessage(methodName, null); }
-
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -233,8 +180,6 @@ namespace UnityEngine
                 Engine.EnabledChanged(this);
             }
         }
-
-        public bool isActiveAndEnabled { get { return isEnabled && owner != null && owner.activeInHierarchy; } }
     }
 
     public class YieldInstruction { }
@@ -249,14 +194,12 @@ namespace UnityEngine
     {
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal readonly MonoBehaviour owner;
-        internal readonly string methodName;
         internal Func<bool> waitUntil;
         internal bool done;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
-            this.methodName = methodName;
             stack.Push(routine);
         }
     }
@@ -268,44 +211,15 @@ namespace UnityEngine
         internal bool enableCalled;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
-
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return Engine.StartCoroutine(this, (IEnumerator)Engine.CallByName(this, methodName, null), methodName);
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in coroutines.Where(c => c.methodName == methodName)) c.done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.Where(c => c.stack.Contains(routine))) c.done = true;
-        }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines) c.done = true;
         }
 
-        public void Invoke(string methodName, float time) { Engine.ScheduleInvoke(this, methodName, time, -1f); }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.ScheduleInvoke(this, methodName, time, repeatRate); }
-
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
+        public void Invoke(string methodName, float time) { Engine.ScheduleInvoke(this, methodName, time); }
     }
-
-    public enum Space { World, Self }
 
     public class Transform : Component, IEnumerable
     {
@@ -318,15 +232,12 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
         public Transform parent
         {
             get { return parentTransform; }
             set { SetParent(value, true); }
         }
-
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
@@ -396,43 +307,11 @@ namespace UnityEngine
             return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
         }
 
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+        public void Rotate(Vector3 eulerAngles) { localRot = localRot * Quaternion.Euler(eulerAngles); }
 
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-
-        public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-
-        public void Rotate(Vector3 eulerAngles, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(eulerAngles);
-            if (relativeTo == Space.Self) localRot = localRot * q;
-            else rotation = q * rotation;
-        }
-
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
         public void Rotate(Vector3 axis, float angle) { localRot = localRot * Quaternion.AngleAxis(angle, axis); }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d);
-        }
-
-        public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-
-        public int childCount { get { return children.Count; } }
 
         public Transform GetChild(int index) { return children[index]; }
 
@@ -448,17 +327,6 @@ namespace UnityEngine
         }
 
         public Transform FindChild(string path) { return Find(path); }
-
-        public bool IsChildOf(Transform other)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform) if (t == other) return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray()) c.SetParent(null, true);
-        }
 
         public IEnumerator GetEnumerator() { return children.Where(c => !c.destroyed).ToList().GetEnumerator(); }
 
@@ -477,11 +345,6 @@ namespace UnityEngine
                 .Where(t => includeInactive || t.owner.activeInHierarchy)
                 .SelectMany(t => t.owner.GetComponents<T>())
                 .ToArray();
-        }
-
-        internal T FirstInChildren<T>()
-        {
-            return CollectInChildren<T>(false).FirstOrDefault();
         }
     }
 }

@@ -6,32 +6,22 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Acceleration }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2,
-        FreezePositionY = 4,
-        FreezePositionZ = 8,
-        FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezeRotationY = 32
     }
 
     public class Rigidbody : Component
     {
         public float mass = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public bool isKinematic;
         public RigidbodyConstraints constraints;
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         Vector3 acceleration;
 
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
@@ -39,16 +29,8 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode)
         {
             float m = mass > 0f ? mass : 1f;
-            switch (mode)
-            {
-                case ForceMode.Force: acceleration += force / m; break;
-                case ForceMode.Acceleration: acceleration += force; break;
-                case ForceMode.Impulse: velocity += force / m; break;
-                default: velocity += force; break;
-            }
+            acceleration += mode == ForceMode.Force ? force / m : force;
         }
-
-        public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force), ForceMode.Force); }
 
         internal void Integrate(float dt)
         {
@@ -60,23 +42,13 @@ namespace UnityEngine
             velocity = (velocity + acceleration * dt) * Mathf.Max(0f, 1f - drag * dt);
             acceleration = Vector3.zero;
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) velocity.x = 0f;
-            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) velocity.y = 0f;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0f;
             transform.position += velocity * dt;
-
-            angularVelocity *= Mathf.Max(0f, 1f - angularDrag * dt);
-            if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0) angularVelocity.x = 0f;
-            if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0) angularVelocity.y = 0f;
-            if ((constraints & RigidbodyConstraints.FreezeRotationZ) != 0) angularVelocity.z = 0f;
-            float radians = angularVelocity.magnitude * dt;
-            if (radians > 0f) transform.rotation = Quaternion.AngleAxis(radians * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
         }
     }
 
     public class Collider : Component
     {
         [SerializeField] bool isEnabled = true;
-        public Vector3 center = Vector3.zero;
         public Vector3 size = Vector3.one;
 
         public bool enabled { get { return isEnabled; } set { isEnabled = value; } }
@@ -87,7 +59,7 @@ namespace UnityEngine
             Quaternion inverse = Quaternion.Inverse(transform.rotation);
             Vector3 scale = transform.lossyScale;
             Vector3 half = Vector3.Scale(size, scale) * 0.5f;
-            Vector3 o = inverse * (ray.origin - transform.TransformPoint(center));
+            Vector3 o = inverse * (ray.origin - transform.position);
             Vector3 d = inverse * ray.direction;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
             float[] origin = { o.x, o.y, o.z }, dir = { d.x, d.y, d.z }, extent = { Math.Abs(half.x), Math.Abs(half.y), Math.Abs(half.z) };
@@ -127,16 +99,10 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public float distance;
-        public Vector3 point;
-
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity); }
-
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             hit = new RaycastHit();
@@ -148,8 +114,6 @@ namespace UnityEngine
                 if (d < 0f || d > maxDistance || d >= best) continue;
                 best = d;
                 hit.collider = c;
-                hit.distance = d;
-                hit.point = ray.origin + ray.direction * d;
             }
             return hit.collider != null;
         }
@@ -160,7 +124,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 1f;
-        public float depth;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public Matrix4x4 projectionMatrix;
@@ -168,11 +131,6 @@ namespace UnityEngine
         public void ResetProjectionMatrix() { projectionMatrix = new Matrix4x4(); }
 
         public void ResetWorldToCameraMatrix() { }
-
-        public static Camera main
-        {
-            get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.tag == "MainCamera"); }
-        }
 
         float UnitsPerPixel(float distance)
         {

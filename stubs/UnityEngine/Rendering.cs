@@ -4,19 +4,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Texture : Object
-    {
-        public int width;
-        public int height;
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
+        public Texture2D(int width, int height) { }
     }
 
     public class Material : Object
@@ -49,11 +41,8 @@ namespace UnityEngine
         public void SetTexture(string property, Texture value) { properties[property] = value; }
         public Texture GetTexture(string property) { return Get<Texture>(property, null); }
         public void SetFloat(string property, float value) { properties[property] = value; }
-        public float GetFloat(string property) { return Get(property, 0f); }
         public void SetTextureScale(string property, Vector2 value) { properties[property + "_ST_Scale"] = value; }
-        public Vector2 GetTextureScale(string property) { return Get(property + "_ST_Scale", Vector2.one); }
         public void SetTextureOffset(string property, Vector2 value) { properties[property + "_ST_Offset"] = value; }
-        public Vector2 GetTextureOffset(string property) { return Get(property + "_ST_Offset", Vector2.zero); }
 
         internal override Object Copy() { return new Material(this); }
     }
@@ -129,9 +118,8 @@ namespace UnityEngine
 
     public static class GL
     {
-        public static bool revertBackfacing;
-
-        public static void SetRevertBackfacing(bool revert) { revertBackfacing = revert; }
+        // Nothing is drawn, so there are no faces to turn.
+        public static void SetRevertBackfacing(bool revert) { }
     }
 
     public class AudioClip : Object { }

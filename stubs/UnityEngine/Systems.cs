@@ -16,7 +16,6 @@ namespace UnityEngine
     {
         internal static double timeD;
         internal static double fixedTimeD;
-        static double realTime;
         static float frameDelta;
         static bool inFixed;
 
@@ -25,15 +24,11 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
 
         public static float time { get { return (float)(inFixed ? fixedTimeD : timeD); } }
-        public static float fixedTime { get { return (float)fixedTimeD; } }
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
-        public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-        public static float realtimeSinceStartup { get { return (float)realTime; } }
 
         internal static void BeginFrame(float realDelta)
         {
             frameCount++;
-            realTime += realDelta;
             frameDelta = realDelta * timeScale;
             timeD += frameDelta;
         }
@@ -47,7 +42,7 @@ namespace UnityEngine
         internal static void EndFixed() { inFixed = false; }
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Debug
     {
@@ -64,8 +59,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(message == null ? "Null" : message.ToString(), string.Empty, LogType.Log); }
-
-        public static void Log(object message, Object context) { Log(message); }
 
         public static void LogWarning(object message) { Write(message == null ? "Null" : message.ToString(), string.Empty, LogType.Warning); }
 
@@ -138,7 +131,6 @@ namespace UnityEngine
             return values.TryGetValue(key, out v) && v is int i ? i : defaultValue;
         }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue)
         {
             object v;
@@ -155,15 +147,11 @@ namespace UnityEngine
 
         public static bool HasKey(string key) { return values.ContainsKey(key); }
 
-        public static void DeleteKey(string key) { if (values.Remove(key)) dirty = true; }
-
         public static void DeleteAll()
         {
             values.Clear();
             dirty = true;
         }
-
-        public static void Save() { Flush(); }
     }
 
     public static class Resources
@@ -171,7 +159,7 @@ namespace UnityEngine
         public static Object Load(string path) { return Engine.LoadResource(path); }
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor }
+    public enum RuntimePlatform { Android, IPhonePlayer }
 
     public static class Application
     {
@@ -205,17 +193,16 @@ namespace UnityEngine
         public static int height = 720;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int fingerId;
     }
 
-    public enum KeyCode { None, R }
+    public enum KeyCode { R }
 
     public static class Input
     {
@@ -238,12 +225,6 @@ namespace UnityEngine
         }
 
         internal static void EndFrame() { down = up = false; }
-
-        internal static void Clear()
-        {
-            held = pendingDown = pendingUp = down = up = false;
-            pointer = Vector3.zero;
-        }
 
         public static Vector3 mousePosition { get { return pointer; } }
 

@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public WWW(string url, byte[] postData)
         {
-            this.url = url;
             Uri uri = new Uri(url);
             string mapped;
             if (Engine.HostMap.TryGetValue(uri.Host, out mapped))
@@ -46,8 +45,6 @@ namespace UnityEngine
             }
         }
 
-        public string url { get; private set; }
-
         public bool isDone { get { task.Wait(); return true; } }
 
         public string error { get { return isDone ? failure : null; } }
@@ -57,7 +54,5 @@ namespace UnityEngine
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
-
-        public static string UnEscapeURL(string s) { return WebUtility.UrlDecode(s); }
     }
 }

@@ -34,7 +34,6 @@ public class WebService
     class Post
     {
         public string User { get; set; }
-        public int GameId { get; set; }
         public string Command { get; set; }
         public string Token { get; set; }
         public string Type { get; set; }
@@ -47,8 +46,6 @@ public class WebService
     readonly Store store = new Store();
     HttpListener listener;
     Thread thread;
-
-    public int Port { get; private set; }
 
     // storeFile: where accounts, runs and scores are kept between runs; null keeps them in memory.
     public WebService(string storeFile)
@@ -77,15 +74,15 @@ public class WebService
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
-        Port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
 
         listener = new HttpListener();
-        listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         listener.Start();
         thread = new Thread(Listen) { IsBackground = true, Name = "WebService" };
         thread.Start();
-        return Port;
+        return port;
     }
 
     public void Stop()
