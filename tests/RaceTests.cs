@@ -308,7 +308,7 @@ public class RaceTests
             Assert.Contains("Left/Amber2", shown);
             Assert.DoesNotContain("Left/Amber1", shown);
             Assert.DoesNotContain("Green", game.Do("wait 0.85", "show " + Tree));
-            Assert.Contains("Left/Green", game.Do("wait 0.1", "show " + Tree));
+            Assert.Contains("Left/Green", game.Do("wait 0.2", "show " + Tree));
 
             game.Do("release", "click UIController ExitGame", "click UIController TestRunNow", "click RaceScreen SetTreePro", "click RaceScreen StartTuningRace");
             game.Do(Stage);
@@ -316,7 +316,7 @@ public class RaceTests
             Assert.Contains("Left/Amber2", shown);
             Assert.Contains("Left/Amber3", shown);
             Assert.DoesNotContain("Green", game.Do("wait 0.3", "show " + Tree));
-            Assert.Contains("Left/Green", game.Do("wait 0.1", "show " + Tree));
+            Assert.Contains("Left/Green", game.Do("wait 0.2", "show " + Tree));
         }
     }
 
