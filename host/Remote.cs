@@ -1,4 +1,4 @@
-// The host's `remote` commands: the other racer's device (through the Photon stand-in) and other chat
+// The host's `remote` commands: the other racers' devices (through the Photon stand-in) and other chat
 // users (through the chat stand-in), and the game's web service (what it received, or it going down).
 using System;
 using System.Globalization;
@@ -13,6 +13,13 @@ public static partial class Remote
 
     public static void Execute(string[] words, TextWriter output)
     {
+        // `remote as NAME VERB ...`: car, run, rpc and leave act for that device, else for the last that hosted or joined.
+        Racer acting = current;
+        if (words.Length > 2 && words[0] == "as")
+        {
+            acting = Named(words[1]);
+            words = words.Skip(2).ToArray();
+        }
         switch (words.Length == 0 ? string.Empty : words[0])
         {
             case "sent":
@@ -48,25 +55,27 @@ public static partial class Remote
                     if (pair.Length < 2 || room[pair[0]] == null) throw new HostError("no room property " + pair[0]);
                     room[pair[0]] = Convert.ChangeType(pair[1], room[pair[0]].GetType(), CultureInfo.InvariantCulture);
                 }
-                output.WriteLine("room: " + Host(words[1], room));
+                current = Named(words[1]);
+                output.WriteLine("room: " + current.Host(room));
                 break;
             case "car":
                 Need(words, 2, "remote car RESOURCE [POWER WEIGHT GRIP]");
-                Car(words);
+                acting.Car(words);
                 break;
             case "join":
                 Need(words, 2, "remote join NAME [PLAYERID] [DIAL]");
-                Join(words);
+                current = Named(words[1]);
+                current.Join(words);
                 break;
             case "run":
-                Run(words);
+                acting.Run(words);
                 break;
             case "rpc":
                 Need(words, 2, "remote rpc METHOD [ARG ...]");
-                PhotonServer.RemoteRpc(PhotonTargets.Others, words[1], words.Skip(2).ToArray<object>());
+                PhotonServer.RemoteRpc(acting.name, PhotonTargets.Others, words[1], words.Skip(2).ToArray<object>());
                 break;
             case "leave":
-                Leave();
+                acting.Leave();
                 break;
             default:
                 throw new HostError("unknown remote verb: " + string.Join(" ", words));

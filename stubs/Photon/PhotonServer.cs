@@ -1,7 +1,8 @@
 // Stand-in for the Photon cloud the game's PUN client talks to: one in-process server holding the
 // lobby's rooms with their custom properties, players and buffered events; plus RoomInfo/Room,
-// PhotonPlayer and ExitGames' Hashtable. The other racer's device is played through the Remote
-// methods (the host's `remote` commands); Sent and Streams show what the player sent to others.
+// PhotonPlayer and ExitGames' Hashtable. Other racers' devices, each known by its player's name and
+// each in a room of its own, are played through the Remote methods (the host's `remote` commands);
+// Sent and Streams show what the player sent to others.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,8 +71,7 @@ public static class PhotonServer
     }
 
     static readonly List<Room> rooms = new List<Room>();
-    static readonly PhotonPlayer remote = new PhotonPlayer();
-    static Room remoteRoom;
+    static readonly Dictionary<string, PhotonPlayer> remotes = new Dictionary<string, PhotonPlayer>();
     static int remoteViews;
 
     // What the player's device sent to the others (RPCs and room operations), oldest first.
@@ -80,39 +80,47 @@ public static class PhotonServer
     // The last values each of the player's views wrote in OnPhotonSerializeView, by view id.
     public static readonly Dictionary<int, object[]> Streams = new Dictionary<int, object[]>();
 
-    // The other device hosts a room; returns its name, or null when the name is taken.
+    // The other device of that player's name: a new name is a new device.
+    static PhotonPlayer Remote(string playerName)
+    {
+        PhotonPlayer device;
+        if (!remotes.TryGetValue(playerName, out device)) remotes[playerName] = device = new PhotonPlayer { name = playerName };
+        return device;
+    }
+
+    // The room the device is in, or null.
+    static Room RoomOf(PhotonPlayer device) { return rooms.FirstOrDefault(r => r.players.Contains(device)); }
+
+    // The named device hosts a room, leaving the one it was in; returns its name, or null when the name is taken.
     public static string RemoteCreateRoom(string playerName, Hashtable customProperties, bool visible = true, string roomName = null)
     {
-        if (remoteRoom != null) RemoteLeave();
+        RemoteLeave(playerName);
         Room created = Create(roomName ?? Guid.NewGuid().ToString(), customProperties,
             customProperties.Keys.Select(k => k.ToString()).ToArray(), 2, visible);
         if (created == null) return null;
-        remote.name = playerName;
-        Enter(created, remote);
-        remoteRoom = created;
+        Enter(created, Remote(playerName));
         return created.name;
     }
 
-    // The other device joins a room by name, by default the one the player is in.
+    // The named device joins a room by name, by default the one the player is in.
     public static bool RemoteJoin(string playerName, string roomName = null)
     {
         Room found = roomName == null ? PhotonNetwork.room : Find(roomName);
         if (found == null || !found.open || found.IsFull()) return false;
-        if (remoteRoom != null) RemoteLeave();
-        remote.name = playerName;
-        Enter(found, remote);
-        remoteRoom = found;
-        if (PhotonNetwork.room == found) PhotonNetwork.Later(() => Notify(found, "OnPhotonPlayerConnected"));
+        RemoteLeave(playerName);
+        PhotonPlayer device = Remote(playerName);
+        Enter(found, device);
+        if (PhotonNetwork.room == found) PhotonNetwork.Later(() => Notify(found, "OnPhotonPlayerConnected", device));
         return true;
     }
 
-    public static void RemoteLeave()
+    public static void RemoteLeave(string playerName)
     {
-        Room left = remoteRoom;
+        PhotonPlayer device = Remote(playerName);
+        Room left = RoomOf(device);
         if (left == null) return;
-        remoteRoom = null;
-        int id = remote.ID;
-        Leave(left, remote);
+        int id = device.ID;
+        Leave(left, device);
         if (PhotonNetwork.room != left) return;
         PhotonNetwork.Later(() =>
         {
@@ -121,25 +129,26 @@ public static class PhotonServer
                 PhotonNetwork.views.Remove(view.viewID);
                 UnityEngine.Object.Destroy(view.gameObject);
             }
-            Notify(left, "OnPhotonPlayerDisconnected");
+            Notify(left, "OnPhotonPlayerDisconnected", device);
         });
     }
 
-    // The other device instantiates a prefab from Resources; returns the view id of its copy here.
-    public static int RemoteInstantiate(string prefabName, Vector3 position)
+    // The named device instantiates a prefab from Resources; returns the view id of its copy here.
+    public static int RemoteInstantiate(string playerName, string prefabName, Vector3 position)
     {
-        Room inside = remoteRoom;
+        PhotonPlayer device = Remote(playerName);
+        Room inside = RoomOf(device);
         if (inside == null) return 0;
-        int id = remote.ID * 1000 + ++remoteViews;
-        inside.buffer.Add(new Buffered { sender = remote.ID, prefab = prefabName, position = position, viewId = id });
+        int id = device.ID * 1000 + ++remoteViews, owner = device.ID;
+        inside.buffer.Add(new Buffered { sender = owner, prefab = prefabName, position = position, viewId = id });
         if (PhotonNetwork.room == inside) PhotonNetwork.Later(() =>
         {
-            if (PhotonNetwork.room == inside) PhotonNetwork.Spawn(prefabName, position, Quaternion.identity, id, remote.ID);
+            if (PhotonNetwork.room == inside) PhotonNetwork.Spawn(prefabName, position, Quaternion.identity, id, owner);
         });
         return id;
     }
 
-    // What the other device's view wrote in OnPhotonSerializeView; read by its copy here.
+    // What another device's view wrote in OnPhotonSerializeView; read by its copy here.
     public static void RemoteStream(int viewId, params object[] values)
     {
         PhotonNetwork.Later(() =>
@@ -152,14 +161,15 @@ public static class PhotonServer
         });
     }
 
-    // An RPC from the other device to the view here that has a [PunRPC] method of that name.
-    public static void RemoteRpc(PhotonTargets target, string method, params object[] args)
+    // An RPC from the named device to the view here that has a [PunRPC] method of that name.
+    public static void RemoteRpc(string playerName, PhotonTargets target, string method, params object[] args)
     {
-        Room inside = remoteRoom;
+        PhotonPlayer device = Remote(playerName);
+        Room inside = RoomOf(device);
         if (inside == null) return;
         if (target == PhotonTargets.OthersBuffered)
         {
-            inside.buffer.Add(new Buffered { sender = remote.ID, method = method, args = args });
+            inside.buffer.Add(new Buffered { sender = device.ID, method = method, args = args });
         }
         if (PhotonNetwork.room == inside) PhotonNetwork.Later(() =>
         {
@@ -218,8 +228,8 @@ public static class PhotonServer
         }).ToArray();
     }
 
-    static void Notify(Room room, string callback)
+    static void Notify(Room room, string callback, PhotonPlayer device)
     {
-        if (PhotonNetwork.room == room) PhotonNetwork.Call(callback, remote);
+        if (PhotonNetwork.room == room) PhotonNetwork.Call(callback, device);
     }
 }
