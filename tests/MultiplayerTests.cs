@@ -110,6 +110,33 @@ public class MultiplayerTests
     }
 
     [Fact]
+    public void ThreeRacersHostAtOnceTheLobbiesListEachAndJoiningTheSecondRacesThatRacer()
+    {
+        using (Game game = WithCar(false))
+        {
+            game.Do("remote host Ann wager=100", "remote host Bo wager=250", "remote host Cy type=2 wager=200");
+            string shown = Lobbies(game, "ShowHeadsupLobby");
+            Assert.Contains("UI/Race/Multiplayer/Main/HeadsUp/Count: 2 races", shown);
+            Assert.Contains("UI/Race/Multiplayer/Main/Bracket/Count: 1 races", shown);
+            Assert.Contains(Lobby + "/name: Ann", shown);
+            Assert.Contains(Lobby + "/wager: $100", shown);
+            Assert.Contains(Lobby + "#2/name: Bo", shown);
+            Assert.Contains(Lobby + "#2/wager: $250", shown);
+
+            // Bo's race: he leaves a second after his green; Ann's and Cy's races stay listed.
+            game.Do("click " + Lobby + "#2:MultiplayerRaceLine StartRace", "wait 1", "remote as Bo run 1");
+            shown = Race(game, "Right");
+            Assert.Contains("UI/RaceOver/theirName: Bo", shown);
+            Assert.Contains("UI/RaceOver/payout: $250", shown);
+            shown = Lobbies(game, "ShowHeadsupLobby") + game.Do("click MultiplayerScreen ShowBracketLobby", "show UI/Race/Multiplayer/BracketLobby");
+            Assert.Contains("UI/Race/Multiplayer/Main/HeadsUp/Count: 1 races", shown);
+            Assert.Contains(Lobby + "/name: Ann", shown);
+            Assert.DoesNotContain(Lobby + "#2", shown);
+            Assert.Contains("UI/Race/Multiplayer/BracketLobby/Races/Line(Clone)/name: Cy", shown);
+        }
+    }
+
+    [Fact]
     public void APrivateRaceIsJoinedByItsPinAndLeavingTheRaceGivesTheWagerBack()
     {
         using (Game game = WithCar(false))
