@@ -52,15 +52,16 @@ public class GameHost : IDisposable
         {
             switch (words[0])
             {
-                case "click": Click(words[1], words[2], words.Skip(3).ToArray()); Engine.Step(); break;
-                case "press": Press(words[1]); break;
+                case "click": Remote.Need(words, 3, "click TARGET METHOD [ARG...]"); Click(words[1], words[2], words.Skip(3).ToArray()); Engine.Step(); break;
+                case "press": Remote.Need(words, 2, "press NAME"); Press(words[1]); break;
+                case "drag": Remote.Need(words, 3, "drag DX DY"); Drag(new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0f)); break;
                 case "release": Engine.SetPointer(pointer, false); Engine.Step(); break;
-                case "type": TypeText(words[1], string.Join(" ", words.Skip(2))); Engine.Step(); break;
-                case "wait": Wait(words[1]); break;
+                case "type": Remote.Need(words, 2, "type PATH TEXT"); TypeText(words[1], string.Join(" ", words.Skip(2))); Engine.Step(); break;
+                case "wait": Remote.Need(words, 2, "wait SECONDS|PATH"); Wait(words[1]); break;
                 case "show": Show(words.Length > 1 ? words[1] : null); break;
-                case "look": Look(FindObject(words[1]).transform, words[1]); break;
+                case "look": Remote.Need(words, 2, "look PATH"); LookAt(words[1]); break;
                 case "remote": Remote.Execute(words.Skip(1).ToArray(), output); Engine.Step(); break;
-                case "answer": Answer(words[1]); Engine.Step(); break;
+                case "answer": Remote.Need(words, 2, "answer rate|remind|cancel"); Answer(words[1]); Engine.Step(); break;
                 case "quit": return false;
                 default: output.WriteLine("unknown command: " + words[0]); break;
             }
@@ -210,6 +211,19 @@ public class GameHost : IDisposable
         Engine.Step();
     }
 
+    // `drag DX DY`: the held pointer moves by that many pixels over a few frames, as a finger does.
+    void Drag(Vector3 by)
+    {
+        if (!Input.GetMouseButton(0)) throw new HostError("press first");
+        Vector3 from = pointer;
+        for (int i = 1; i <= 5; i++)
+        {
+            pointer = from + by * (i / 5f);
+            Engine.SetPointer(pointer, true);
+            Engine.Step();
+        }
+    }
+
     static void TypeText(string path, string text)
     {
         GameObject target = FindObject(path);
@@ -245,6 +259,15 @@ public class GameHost : IDisposable
         CircularGauage gauge = t.GetComponent<CircularGauage>();
         if (gauge != null && gauge.enabled) output.WriteLine(path + ": " + gauge.value.ToString("0", CultureInfo.InvariantCulture));
         foreach (Transform child in t) ShowLabels(child, path + "/" + Numbered(child));
+    }
+
+    // `look PATH`: how the object at PATH stands (its local angles, whole degrees), then what is drawn under it.
+    void LookAt(string path)
+    {
+        Transform t = FindObject(path).transform;
+        Vector3 angles = t.localRotation.eulerAngles;
+        output.WriteLine(path + ": rotation " + string.Join(",", new[] { angles.x, angles.y, angles.z }.Select(a => Mathf.RoundToInt(a) % 360)));
+        Look(t, path);
     }
 
     // What is drawn under PATH, as the player sees it: each shown picture by name, and each shown mesh

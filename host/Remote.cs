@@ -98,7 +98,7 @@ public static partial class Remote
     static ChatServer.Message lastMessage;
     static int messageCount;
 
-    static void Need(string[] words, int count, string usage)
+    public static void Need(string[] words, int count, string usage)
     {
         if (words.Length < count) throw new HostError("usage: " + usage);
     }

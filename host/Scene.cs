@@ -59,6 +59,40 @@ public static partial class Scene
         Label(Screen("DynoRoom"), "Title", "Dyno Room");
 
         foreach (GameObject root in new[] { network, ui, services, controller.track, controller.carCamera }) WireAll(root, true);
+        BuildMenus(controller, Screen);
+    }
+
+    // The bottom menu and the Race screen's tabs: the game's MainScreenButtons, joined after the wiring
+    // as the editor leaves them (a menu button has no ScreenController to redirect to).
+    static void BuildMenus(UIController controller, System.Func<string, GameObject> screen)
+    {
+        MainScreenButton[] menu = Buttons(Child(controller.header, "Menu"), "Garage", "Race", "Upgrade", "Tune", "Settings", "Leaderboards");
+        foreach (MainScreenButton button in menu)
+        {
+            button.targetWindow = screen(button.name == "Garage" ? "Main" : button.name);
+            button.upgradeListHandler = screen("Upgrade").GetComponent<UpgradeListHandler>();
+        }
+        menu[0].showGarage = true;
+        menu[0].showBackground = false;
+        RaceScreen raceScreen = controller.raceScreen;
+        foreach (MainScreenButton tab in Buttons(Child(raceScreen.gameObject, "Tabs"), "Career", "QuickRace", "Tune", "Multiplayer"))
+        {
+            tab.redirect = true;
+            tab.controller = raceScreen;
+            tab.targetWindow = raceScreen.screens.First(s => s.name == tab.name);
+        }
+    }
+
+    // A group of buttons, each named and labelled, with the Background sprite that the group swaps.
+    static MainScreenButton[] Buttons(GameObject parent, params string[] names)
+    {
+        MainScreenButton[] buttons = names.Select(n => Label(parent, n, n).gameObject.AddComponent<MainScreenButton>()).ToArray();
+        foreach (MainScreenButton button in buttons)
+        {
+            Child<UISprite>(button.gameObject, "Background").spriteName = button.inactiveSprite;
+            button.buttonsInGroup = buttons.Select(b => b.gameObject).ToArray();
+        }
+        return buttons;
     }
 
     static void BuildHeader(GameObject ui, UIController controller)
@@ -83,12 +117,14 @@ public static partial class Scene
         controller.vehicleGrip = Child<UISlider>(controller.vehicleUI, "Grip");
         controller.vehicleWeight = Child<UISlider>(controller.vehicleUI, "Weight");
         controller.vehicleStrength = Child<UISlider>(controller.vehicleUI, "Strength");
-        controller.purchaseVehicle = Child(controller.vehicleUI, "Purchase");
+        // The buy and activate panels stand on the right anchor, which the garage hides for a car that is coming soon.
+        controller.rightAnchor = Child(controller.vehicleUI, "Right");
+        controller.purchaseVehicle = Child(controller.rightAnchor, "Purchase");
         controller.vehicleCostCash = Child<UILabel>(controller.purchaseVehicle, "Cash");
         controller.vehicleCostGold = Child<UILabel>(controller.purchaseVehicle, "Gold");
-        controller.activateVehicle = Child(controller.vehicleUI, "Activate");
+        controller.activateVehicle = Child(controller.rightAnchor, "Activate");
         Label(controller.activateVehicle, "Text", "Owned: make this your car");
-        controller.vehicleActive = Child(controller.vehicleUI, "Active");
+        controller.vehicleActive = Child(controller.rightAnchor, "Active");
         Label(controller.vehicleActive, "Text", "Your car");
         controller.comingSoon = Child(controller.vehicleUI, "ComingSoon", false);
         Label(controller.comingSoon, "Text", "Coming soon");
@@ -100,8 +136,16 @@ public static partial class Scene
         controller.repairCostGold = Child<UILabel>(controller.repairSection, "CostGold");
         controller.customColorPicker = Child<SetCustomColor>(ui, "CustomPaint", false);
 
+        // The turntable turns by itself; the garage camera turns it under a drag that starts on the Main
+        // screen's collider, and circles it.
         GameObject garage = new GameObject("Garage");
         controller.turnTable = Child(garage, "TurnTable");
+        controller.turnTable.AddComponent<RotateCS>().rotation = new Vector3(0f, 0f, 10f);
+        Camera garageCamera = Child<Camera>(garage, "Camera");
+        garageCamera.transform.localPosition = new Vector3(0f, 1f, -5f);
+        garageCamera.gameObject.AddComponent<MouseRotate>().target = controller.turnTable.transform;
+        controller.garageCamera = garageCamera.transform;
+        main.AddComponent<BoxCollider>().size = new Vector3(2f, 1.2f, 0.1f);
         controller.sun = Child<Light>(garage, "Sun").gameObject;
     }
 

@@ -27,11 +27,11 @@ public class GarageTests
             data = game.Data;
             string shown = game.Do("show");
             Assert.Contains("UI/Header/Cash: $5,000", shown);
-            Assert.Contains("UI/Vehicle/Active/Text: Your car", shown);
+            Assert.Contains("UI/Vehicle/Right/Active/Text: Your car", shown);
 
             shown = game.Do("click UIController NextVehicle", "show UI/Vehicle");
-            Assert.Contains("UI/Vehicle/Purchase/Cash: $16,000", shown);
-            Assert.Contains("UI/Vehicle/Purchase/Gold: 160", shown);
+            Assert.Contains("UI/Vehicle/Right/Purchase/Cash: $16,000", shown);
+            Assert.Contains("UI/Vehicle/Right/Purchase/Gold: 160", shown);
             Assert.Contains("UI/Vehicle/Power: 0.212", shown);
             shown = game.Do("click UIController BuyVehicle", "show");
             Assert.Contains("UI/Message/Text: Looks like you're out of cash!", shown);
@@ -40,10 +40,10 @@ public class GarageTests
             Buy(game, "500gold");
             shown = game.Do("click UIController HideNoCar", "click UIController BuyVehicle", "show");
             Assert.Contains("UI/Header/Gold: Gold: 440", shown);
-            Assert.Contains("UI/Vehicle/Active/Text: Your car", shown);
+            Assert.Contains("UI/Vehicle/Right/Active/Text: Your car", shown);
             shown = game.Do("click UIController PreviousVehicle", "show UI/Vehicle");
-            Assert.Contains("UI/Vehicle/Activate/Text: Owned: make this your car", shown);
-            Assert.Contains("UI/Vehicle/Active/Text: Your car", game.Do("click UIController ActivateVehicle", "show UI/Vehicle"));
+            Assert.Contains("UI/Vehicle/Right/Activate/Text: Owned: make this your car", shown);
+            Assert.Contains("UI/Vehicle/Right/Active/Text: Your car", game.Do("click UIController ActivateVehicle", "show UI/Vehicle"));
 
             // Custom paint is a gold-only part; its sliders show and set the car's colour.
             game.Do("click UIController ShowScreen Upgrade", "click UpgradeListHandler ApplyBodyStyleFilter", "click " + Part + ":ModificationDisplay OnBuyNow");
@@ -206,6 +206,43 @@ public class GarageTests
             shown = game.Do("click UIController ShowScreen Upgrade", "click UpgradeListHandler PurchaseBeginner", "show");
             Assert.Contains("UI/Message/Text: Bundle installed!", shown);
             Assert.Contains("UI/Header/Gold: Gold: 286", shown);
+        }
+    }
+
+    // The garage's turntable turns by itself, goes back to its default angle in the wrap shop and turns under a drag.
+    [Fact]
+    public void TheTurntableTurnsByItselfStopsInTheWrapShopAndTurnsUnderADrag()
+    {
+        using (Game game = WithCar(false))
+        {
+            int before = Angle(game.Do("look Garage/TurnTable"));
+            Assert.Equal(20, Angle(game.Do("wait 2", "look Garage/TurnTable")) - before);
+            Assert.Equal(325, Angle(game.Do("click UIController ShowWrapShop", "wait 3", "look Garage/TurnTable")));
+            Assert.Equal(310, Angle(game.Do("press Main", "drag 60 0", "release", "wait 1", "look Garage/TurnTable")));
+        }
+    }
+
+    static int Angle(string looked)
+    {
+        return int.Parse(System.Text.RegularExpressions.Regex.Match(looked, @"TurnTable: rotation 0,0,(\d+)").Groups[1].Value);
+    }
+
+    // The bottom menu leaves the garage (its car panel hides), the Race screen's tabs show their screens,
+    // and a car that is coming soon shows no buy panel.
+    [Fact]
+    public void TheMenuLeavesTheGarageTheRaceTabsShowTheirScreensAndAComingCarCannotBeBought()
+    {
+        using (Game game = WithCar(false))
+        {
+            Assert.Contains("UI/Vehicle is not shown", game.Do("click UI/Header/Menu/Upgrade:MainScreenButton OnClick", "show UI/Vehicle"));
+            string shown = game.Do("click UI/Header/Menu/Race:MainScreenButton OnClick", "click UI/Race/Tabs/Tune:MainScreenButton OnClick", "show UI/Race");
+            Assert.Contains("UI/Race/Tune/LeftLane: Left lane", shown);
+            Assert.DoesNotContain("UI/Race/Career/", shown);
+            Assert.Contains("UI/Vehicle/Right/Active/Text: Your car", game.Do("click UI/Header/Menu/Garage:MainScreenButton OnClick", "show UI/Vehicle"));
+
+            shown = game.Do("click UIController PreviousVehicle", "click UIController PreviousVehicle", "click UIController PreviousVehicle", "show UI/Vehicle");
+            Assert.Contains("UI/Vehicle/ComingSoon/Text: Coming soon", shown);
+            Assert.DoesNotContain("Purchase", shown);
         }
     }
 }

@@ -21,7 +21,7 @@ public class StoreTests
         using (Game game = new Game())
         {
             game.Do("click UIController TutorialNever", "click UIController HideNoCar");
-            Assert.Contains("UI/Vehicle/Purchase/Cash: $20,000", game.Do("show UI/Vehicle"));
+            Assert.Contains("UI/Vehicle/Right/Purchase/Cash: $20,000", game.Do("show UI/Vehicle"));
             Assert.Contains("UI/BuyCoins/membership: Membership and 100 gold", game.Do("click UIController BuyGold", "show UI/BuyCoins"));
             Assert.Contains("UI/Message/Text: Purchase failed. Maybe try again later?", game.Do("click UI/BuyCoins/membership:PurchaseButton Purchase", "show UI/Message"));
             // Nothing was paid, so there is nothing to restore.
@@ -34,7 +34,7 @@ public class StoreTests
             Assert.Contains("UI/Message/Text: Transaction complete! Good luck with your racing!", shown);
             Assert.Contains("UI/Header/Gold: Gold: 100", shown);
             Assert.Contains("UI/Message/Text: You're already a member!", game.Do("click UIController RestorePurchases", "show UI/Message"));
-            Assert.Contains("UI/Vehicle/Purchase/Cash: $16,000", game.Do("click UIController HideNoCar", "show UI/Vehicle"));
+            Assert.Contains("UI/Vehicle/Right/Purchase/Cash: $16,000", game.Do("click UIController HideNoCar", "show UI/Vehicle"));
         }
     }
 
