@@ -30,8 +30,14 @@ public class SetWrapProperties : MonoBehaviour
 
         if (layer != slidersLayer)
         {
-            // the sliders were just loaded from this layer
+            // load the sliders from this layer
             slidersLayer = layer;
+            screen.xScale.Value = -(layer == 1 ? wrapControl.layer1ScaleControlX : wrapControl.layer2ScaleControlX);
+            screen.yScale.Value = -(layer == 1 ? wrapControl.layer1ScaleControlY : wrapControl.layer2ScaleControlY);
+            screen.xOffset.Value = layer == 1 ? wrapControl.layer1OffsetControlX : wrapControl.layer2OffsetControlX;
+            screen.yOffset.Value = layer == 1 ? wrapControl.layer1OffsetControlY : wrapControl.layer2OffsetControlY;
+            newScale = new Vector2(-screen.xScale.Value, -screen.yScale.Value);
+            newOffset = new Vector2(screen.xOffset.Value, screen.yOffset.Value);
         }
         else if (newScale != scale || newOffset != offset)
         {

@@ -28,12 +28,14 @@ public class WrapTests
             Assert.Contains("UI/WrapShop/Layers/Top: Top layer", shown);
             Assert.Contains("UI/WrapShop/BuySecondLayer/Text", shown);
             shown = game.Do("click WrapScreen BuySecondLayer", "click WrapScreen NextTop", "click WrapScreen NextTop", "type UI/WrapColor/Picker 1,0,0",
-                "type UI/WrapShop/Edit/xOffset/Slider 0.75", "click WrapScreen NextBottom", "type UI/WrapColor/Picker 0,0,1", "wait 0.1", "show", "look " + Car + "/Car");
+                "type UI/WrapShop/Edit/xOffset/Slider 0.75", "click WrapScreen NextBottom", "type UI/WrapColor/Picker 0,0,1",
+                "type UI/WrapShop/Edit/yOffset/Slider 0.75", "wait 0.1", "show", "look " + Car + "/Car");
             Assert.Contains("UI/Header/Gold: Gold: 140", shown);
             Assert.DoesNotContain("BuySecondLayer", shown);
-            Assert.Contains("UI/WrapShop/Edit/xOffset/Value: 0.50", shown);
+            Assert.Contains("UI/WrapShop/Edit/xOffset/Value: 0.00", shown);
             Assert.Contains("Car/Body_Wrap: Body_Wrap0 _Wrap1 Wrap2 _WrapColor1 [255,0,0] _Wrap2 Wrap1 _WrapColor2 [0,0,255]", shown);
             Assert.Contains("_Wrap1_ST_Offset 0.5,0", shown);
+            Assert.Contains("_Wrap2_ST_Offset 0,0.5", shown);
             Assert.Matches(@"Hood_Scoop/ScoopHoodMesh\(Clone\): .* _Wrap1 Wrap2 _WrapColor1 \[255,0,0\]", shown);
             Assert.Contains("UI/WrapShop is not shown", game.Do("click UIController HideNoCar", "show UI/WrapShop"));
         }
