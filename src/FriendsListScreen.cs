@@ -135,6 +135,10 @@ public class FriendsListScreen : MonoBehaviour
         string playerId = currentChatPlayerId;
         CloseScreen();
         UIController.Instance.ShowScreen("Race");
+        if (GameState.CurrentVehicle == null)
+        {
+            return;
+        }
         UIController.Instance.raceScreen.ShowScreen("Multiplayer");
         MultiplayerScreen.Instance.hostScreen.showRaceTypeOptions = true;
         MultiplayerScreen.Instance.HostRace(MultiplayerRaceType.HEADS_UP, playerId);

@@ -41,8 +41,12 @@ public class ChatTests
                 "click UIController ShowFriendsList", "click UI/Friends/Panel/List/Grid/77:FriendLine Chat", "show UI/Friends");
             Assert.Contains("Rico[FFFFFF] has sent you a message.", shown);
             Assert.Contains("Lines: Rico: hi / Speedy: hello / Rico: race me?", shown);
+            // Without a car, racing him stops where the Race button stops, with no error for the error log.
+            shown = game.Do("click SettingsScreen EnableErrorLogging", "click FriendsListScreen RaceFriend", "wait 0.1", "show UI/Race", "remote sent");
+            Assert.Contains("UI/Race is not shown", shown);
+            Assert.DoesNotContain("error report", shown);
 
-            shown = game.Do("click FriendsListScreen RemoveFriend", "show UI/Friends");
+            shown = game.Do("click UIController ShowFriendsList", "click UI/Friends/Panel/List/Grid/77:FriendLine Chat", "click FriendsListScreen RemoveFriend", "show UI/Friends");
             Assert.DoesNotContain("Rico", shown);
             Assert.Contains("NoFriends", shown);
         }
