@@ -1550,6 +1550,7 @@ public class UIController : MonoBehaviour
 
     public void ShowWaitBox(EventDelegate cancelDelegate)
     {
+        EventDelegate.Clear(cancelButton.onClick);
         EventDelegate.Add(cancelButton.onClick, cancelDelegate);
         waitBox.SetActive(true);
     }

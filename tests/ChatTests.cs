@@ -106,7 +106,7 @@ public class ChatTests
             game.Do("click UIController ShowFriendsList", "click UI/Friends/Panel/List/Grid/77:FriendLine Chat", "click FriendsListScreen RaceFriend", "click HostScreen HostNowPending");
             Assert.Contains("Rico [FFFFFF] is currently busy.", game.Do("remote message 77 Rico BUSY", "wait 1", "show UI/Message"));
             game.Do("click UIController ShowFriendsList", "click UI/Friends/Panel/List/Grid/77:FriendLine Chat", "click FriendsListScreen RaceFriend", "click HostScreen HostNowPending");
-            Assert.EndsWith(":PRIVATE_RACE_CANCELLED:1:Speedy", game.Do("click UI/Wait/Cancel:UIButton OnClick", "remote sent").Trim());
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(game.Do("click UI/Wait/Cancel:UIButton OnClick", "remote sent"), ":PRIVATE_RACE_CANCELLED:1:Speedy"));
         }
     }
 
