@@ -371,7 +371,7 @@ public class DisplayResults : MonoBehaviour
 
 	public void StartTuning()
 	{
-		UIController.Instance.StartRace(myLane, createAI: false);
+		UIController.Instance.StartRace(RaceScreen.Instance.playerLaneIndex, createAI: false);
 	}
 
 	public void PostScreenshot()

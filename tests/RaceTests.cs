@@ -250,8 +250,10 @@ public class RaceTests
 
             // Retry: the last run's replay drives a ghost car, shown from the launch on.
             game.Do("click DisplayResults RetryRace");
-            Assert.Contains("Backwoods(Clone) is not shown", game.Do(Stage.Concat(new[] { "show Backwoods(Clone)" }).ToArray()));
-            Assert.DoesNotContain("not shown", game.Do("wait " + Tree + "/Left/Green", "release", "wait 1", "show Backwoods(Clone)"));
+            shown = game.Do(Stage.Concat(new[] { "show Backwoods(Clone)", "show " + Tree }).ToArray());
+            Assert.Contains("Backwoods(Clone) is not shown", shown);
+            Assert.Contains(Tree + "/Right/PreStage", shown);
+            Assert.DoesNotContain("not shown", game.Do("wait " + Tree + "/Right/Green", "release", "wait 1", "show Backwoods(Clone)"));
         }
     }
 
