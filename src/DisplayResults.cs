@@ -155,7 +155,7 @@ public class DisplayResults : MonoBehaviour
 				GameState.AddGold(GameState.streakBonus);
 				streakBonusPaid = true;
 				GameState.sessionWinStreak = 0;
-				uniqueOpponents.Clear();
+				GameState.streakOpponents.Clear();
 			}
 			else
 			{

@@ -178,9 +178,11 @@ public class MultiplayerTests
         {
             string[] racers = { "Ann", "Bo", "Cy", "Di", "Ed" };
             string shown = null;
-            for (int race = 1; race <= 15; race++)
+            for (int race = 1; race <= 30; race++)
             {
-                game.Do("remote host " + racers[race % 5] + " playerId=" + (80 + race % 5) + " distance=660 treeType=1");
+                // Fifteen wins over the five racers pay the bonus; fifteen more over Ann and Bo alone do not.
+                int racer = race <= 15 ? race % 5 : race % 2;
+                game.Do("remote host " + racers[racer] + " playerId=" + (80 + racer) + " distance=660 treeType=1");
                 game.Do("click UIController ShowScreen Race", "click RaceScreen ShowScreen Multiplayer", "click MultiplayerScreen ShowHeadsupLobby",
                     "click " + Lobby + ":MultiplayerRaceLine StartRace", "wait 1", "remote run 1");
                 shown = Race(game, "Right");
@@ -188,11 +190,12 @@ public class MultiplayerTests
                 if (race <= 11) shown += game.Do("click DisplayResults TakeRep", "show UI/RaceOver/RepSent", "show UI/Message");
                 if (race == 10) Assert.Contains("UI/RaceOver/RepSent/Text: Rep taken!", shown);
                 if (race == 11) Assert.Contains("You cannot send negative rep anymore today. You can only do that 10 times a day.", shown);
+                if (race == 15) Assert.Contains("UI/Message/Text: Win streak at 15! 10 Gold BONUS!", shown);
             }
-            Assert.Contains("UI/Message/Text: Win streak at 15! 10 Gold BONUS!", shown);
+            Assert.Contains("UI/Message/Text: Win streak at 15, but you must race at least 5 other racers to earn the gold bonus.", shown);
             Assert.Contains("UI/Header/Gold: Gold: 10", shown);
-            Assert.Contains("UI/RaceOver/Session/WinsLosses: 15/0", shown);
-            Assert.Contains("UI/RaceOver/Session/Streak/Daily: Race 35 more in a row to earn 10 gold!", shown);
+            Assert.Contains("UI/RaceOver/Session/WinsLosses: 30/0", shown);
+            Assert.Contains("UI/RaceOver/Session/Streak/Daily: Race 20 more in a row to earn 10 gold!", shown);
             Assert.Equal(10, Regex.Matches(game.Do("remote sent"), "REP_POINT_REMOVED").Count);
         }
     }
