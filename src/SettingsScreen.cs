@@ -398,6 +398,7 @@ public class SettingsScreen : MonoBehaviour {
         UIUtility.SetState(high, false);
 
         racerName.text = GameState.RacerName;
+        teamName.text = GameState.TeamName;
         if(GameState.Email != string.Empty)
         {
             email.text = GameState.Email;

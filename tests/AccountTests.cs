@@ -32,7 +32,7 @@ public class AccountTests
             Assert.Contains("You're now logged out.", game.Do("click SettingsScreen Logout", "show UI/Message"));
             Assert.Contains("Email already exists!", Submit(game, "bob@example.com", "wrong12", "wrong12", "Bobcat"));
             Assert.Contains("Racer name already exists!", Submit(game, "ann@example.com", "secret1", "secret1", "BOBCAT"));
-            Assert.Contains("You're now logged in!", Submit(game, "bob@example.com", "secret1", "secret1", "Bobcat"));
+            Assert.Contains("You're now logged in!", Submit(game, "bob@example.com", "secret1", "secret1", "Bobcat", "Rockets"));
 
             string shown = game.Do("click SettingsScreen ChooseHigh", "click SettingsScreen DisableSound", "click SettingsScreen EnableErrorLogging",
                 "click SettingsScreen DisableGooglePlay", "click SettingsScreen EnableVideoAds", "show UI/Settings");
@@ -47,6 +47,7 @@ public class AccountTests
         {
             string shown = game.Do("click UIController ShowScreen Settings", "show UI/Settings");
             Assert.Contains("RacerName: Bobcat", shown);
+            Assert.Contains("TeamName: Rockets", shown);
             Assert.Contains("Login: Save", shown);
             Assert.Contains("Sound/Off: Off [94,188,255]", shown);
         }
