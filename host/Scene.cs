@@ -67,11 +67,7 @@ public static partial class Scene
     static void BuildMenus(UIController controller, System.Func<string, GameObject> screen)
     {
         MainScreenButton[] menu = Buttons(Child(controller.header, "Menu"), "Garage", "Race", "Upgrade", "Tune", "Settings", "Leaderboards");
-        foreach (MainScreenButton button in menu)
-        {
-            button.targetWindow = screen(button.name == "Garage" ? "Main" : button.name);
-            button.upgradeListHandler = screen("Upgrade").GetComponent<UpgradeListHandler>();
-        }
+        foreach (MainScreenButton button in menu) button.targetWindow = screen(button.name == "Garage" ? "Main" : button.name);
         menu[0].showGarage = true;
         menu[0].showBackground = false;
         RaceScreen raceScreen = controller.raceScreen;
