@@ -27,7 +27,7 @@ public class GameHost : IDisposable
     public void Start()
     {
         service = new WebService(dataFolder == null ? null : Path.Combine(dataFolder, "webservice.json"));
-        Engine.HostMap["logs.example"] = "127.0.0.1:" + service.Start();
+        Engine.HostMap["logs.example"] = "http://127.0.0.1:" + service.Start();
         Remote.Service = service;
         Engine.DataFolder = dataFolder;
         Prefabs.Register();

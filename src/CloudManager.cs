@@ -10,7 +10,7 @@ using System.Text.Json.Serialization;
 public class CloudManager : MonoBehaviour
 {
     public GameObject waitingIcon;
-    public string serviceUrl = "http://logs.example/NoLimit/Cloud/cloud.aspx";
+    public string serviceUrl = "https://logs.example/NoLimit/Cloud/cloud.aspx";
 
     private static JsonSerializerOptions postOptions = new JsonSerializerOptions { IncludeFields = true, NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals, Converters = { new JsonStringEnumConverter() } };
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 
 public class GameState
 {
@@ -304,7 +305,7 @@ public class GameState
         {
             _friends = new List<KeyValuePair<string, string>>();
         }
-        string[] friends = DataStore.GetString("Friends", string.Empty).Split('|');
+        string[] friends = Regex.Split(DataStore.GetString("Friends", string.Empty), @"\|(?=\d+#)");
         List<KeyValuePair<string, string>> resultList = new List<KeyValuePair<string, string>>();
         foreach (string f in friends)
         {
@@ -492,15 +493,21 @@ public class GameState
         }
     }
 
+    // Kept only as its hash; a password an earlier version kept in clear is hashed when first read.
     public static string Password
     {
         get
         {
-            return DataStore.GetString("Password");
+            if (DataStore.GetString("Password", string.Empty) != string.Empty)
+            {
+                Password = DataStore.GetString("Password");
+            }
+            return DataStore.GetString("PasswordHash");
         }
         set
         {
-            DataStore.SetString("Password", value);
+            DataStore.SetString("PasswordHash", value == null ? null : Utility.MD5(value));
+            DataStore.SetString("Password", string.Empty);
         }
     }
 
@@ -525,7 +532,7 @@ public class GameState
                 Debug.Log("Password was null");
                 return null;
             }
-            return Utility.MD5(Password);
+            return Password;
         }
     }
 
@@ -904,20 +911,29 @@ public class GameState
     {
         DataStore.SetString("CashString", balance.ToString());
         DataStore.SetString("CashCheck", Utility.MD5(balance.ToString()));
-        UIController.Instance.RefreshBalances();
+        if (UIController.Instance != null)
+        {
+            UIController.Instance.RefreshBalances();
+        }
     }
 
     private static void SetGoldBalance(int balance)
     {
         DataStore.SetInt("Gold", balance);
         DataStore.SetString("GoldCheck",Utility.MD5(balance.ToString()));
-        UIController.Instance.RefreshBalances();
+        if (UIController.Instance != null)
+        {
+            UIController.Instance.RefreshBalances();
+        }
     }
 
     private static void SetRepBalance(int balance)
     {
         DataStore.SetInt("Rep", balance);
         DataStore.SetString("RepCheck", Utility.MD5(balance.ToString()));
-        UIController.Instance.RefreshBalances();
+        if (UIController.Instance != null)
+        {
+            UIController.Instance.RefreshBalances();
+        }
     }
 }

@@ -27,7 +27,6 @@ public class GlobalLogging : MonoBehaviour
 	void HandleLog(string logString, string stackTrace, LogType type) 
 	{
 		
-		totalCount ++;
 		try
 		{
 			//don't log more than 50 errors per run, and don't log warnings, don't log shader errors
@@ -37,6 +36,7 @@ public class GlobalLogging : MonoBehaviour
 				{
 					if (!logString.ToLower().Contains("vprog") && !logString.ToLower().Contains("shader") && !stackTrace.ToLower().Contains("shader"))
 					{
+						totalCount ++;
 						StartCoroutine(Web.Instance.MakeWebRequest("http://logs.example/NoLimit/Errors/errorlog.aspx?data=" + WWW.EscapeURL(logString + ": " + stackTrace) + "&ver=D"));
 					}
 				}

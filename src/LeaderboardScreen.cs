@@ -170,6 +170,8 @@ public class LeaderboardScreen : MonoBehaviour
         else if (request.HadError)
         {
             Debug.Log("Couldn't get scores: " + request.Error);
+            backButton.SetActive(true);
+            waitingIcon.SetActive(false);
         }
         else
         {

@@ -285,6 +285,10 @@ public class SettingsScreen : MonoBehaviour {
         {
             cloudManager.CreateNewRacer(emailTemp, racerNameTemp, Utility.MD5(password.text), teamName.text, SaveFormToMemory);
         }
+        else
+        {
+            cloudManager.waitingIcon.SetActive(false);
+        }
         
     }
 

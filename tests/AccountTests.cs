@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -27,6 +28,8 @@ public class AccountTests
             Assert.Contains("Please choose a unique Racer Name", Submit(game, "bob@example.com", "secret1", "secret1", "guest"));
             Assert.Contains("Team name must be less than 10", Submit(game, "bob@example.com", "secret1", "secret1", "Bobby", "TheRocketeers"));
             Assert.Contains("Racer Name cannot contain bad words.", Submit(game, "bob@example.com", "secret1", "secret1", "Shitbox"));
+            Assert.Contains("Name must be less than 20", Submit(game, "bob@example.com", "secret1", "secret1", "Bobby_the_quickest_racer"));
+            Assert.Contains("Services/waitingIcon is not shown", game.Do("show Services/waitingIcon"));
             Assert.Contains("Account created!", Submit(game, "bob@example.com", "secret1", "secret1", "Bobby", "Rockets"));
             Assert.Contains("Information updated.", game.Do("type UI/Settings/RacerName Bobcat", "click SettingsScreen SubmitForm", "wait 0.1", "show UI/Message"));
             Assert.Contains("You're now logged out.", game.Do("click SettingsScreen Logout", "show UI/Message"));
@@ -50,7 +53,9 @@ public class AccountTests
             Assert.Contains("TeamName: Rockets", shown);
             Assert.Contains("Login: Save", shown);
             Assert.Contains("Sound/Off: Off [94,188,255]", shown);
+            Assert.Contains("Information updated.", game.Do("click SettingsScreen SubmitForm", "wait 0.1", "show UI/Message"));
         }
+        Assert.DoesNotContain("secret1", File.ReadAllText(Path.Combine(data, "playerprefs.txt")));
     }
 
     // A test-and-tune run: burnout, roll in, stage, launch on the green, then shift through the gears or stay in first.
@@ -96,6 +101,11 @@ public class AccountTests
             Assert.Contains("Score(Clone)#2/Team: None", shown);
             Assert.Equal(bobby, Number(shown, "Score(Clone)#2/Score"));
             Assert.True(annie < bobby);
+
+            shown = game.Do("click LeaderboardScreen ShowLeaderboards", "remote service stop",
+                "click UI/Leaderboards/Boards/Grid/Board(Clone)#2:LeaderboardSummary ShowScores", "wait 0.1", "show UI/Leaderboards", "show UI/Leaderboards/waitingIcon");
+            Assert.Contains("UI/Leaderboards/Back: Back", shown);
+            Assert.Contains("waitingIcon is not shown", shown);
         }
     }
 

@@ -127,6 +127,11 @@ public class ChatTests
             Assert.Contains("Rep: 50 RP", shown);
             Assert.Contains("Dana says good race!", shown);
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "Dana has taken away 1 rep point!"));
+            game.Do("remote chat 91 Bo|Duke yo", "wait 1", "click UI/YesNo/Yes:UIButton OnClick");
+            using (Game next = new Game(game.Data))
+            {
+                Assert.Contains("Grid/91/Name: Bo|Duke", next.Do("click UIController ShowFriendsList", "show UI/Friends"));
+            }
         }
     }
 }

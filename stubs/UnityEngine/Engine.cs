@@ -21,7 +21,7 @@ namespace UnityEngine
         /// <summary>While true, new GameObjects are assets (prefabs) outside the scene.</summary>
         public static bool MakingAssets;
 
-        /// <summary>Host name to "127.0.0.1:port", applied by WWW.</summary>
+        /// <summary>Host name to "http://127.0.0.1:port", applied by WWW.</summary>
         public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>();
 
         public static bool Quiet;

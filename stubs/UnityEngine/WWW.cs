@@ -1,5 +1,6 @@
 // Stand-in for Unity's WWW: performs the HTTP request for real on a background task; the game sees
-// the result once isDone. Engine.HostMap points a host name (the web service's) at this machine.
+// the result once isDone. Engine.HostMap points a host name (the web service's, over http or https)
+// at the stand-in on this machine, e.g. "http://127.0.0.1:5000".
 // Simulated frames run faster than real time, so asking isDone waits for the answer (the service
 // on this machine answers within a frame): a request is done on the frame after it was made.
 using System;
@@ -24,7 +25,7 @@ namespace UnityEngine
             string mapped;
             if (Engine.HostMap.TryGetValue(uri.Host, out mapped))
             {
-                uri = new Uri(uri.Scheme + "://" + mapped + uri.PathAndQuery);
+                uri = new Uri(mapped + uri.PathAndQuery);
             }
             task = Fetch(uri, postData);
         }
