@@ -124,7 +124,7 @@ public class ItemList : MonoBehaviour
 
             float currentPos = 0;
 
-            for (int itemIndex = 0; itemIndex < items.Length; itemIndex++)
+            for (int itemIndex = 0; itemIndex < items.Length && itemIndex < dataItems.Length; itemIndex++)
             {
                 Debug.Log("Current Item: " + itemIndex);
                 Debug.Log("Current Position: " + currentPos);
@@ -157,7 +157,8 @@ public class ItemList : MonoBehaviour
             shownTemplate = 0;
         }
 
-        ((IListItem)items[shownTemplate].GetComponent(typeof(IListItem))).IsActive();
+        if (items[shownTemplate] != null)
+            ((IListItem)items[shownTemplate].GetComponent(typeof(IListItem))).IsActive();
 
         if (nextButton != null)
             nextButton.SetActive(!(currentOffset == minOffset));
@@ -209,7 +210,7 @@ public class ItemList : MonoBehaviour
     {
         for (int i = 0; shownItem != itemIndex && i < 1000; i++)
         {
-            SlideLeft();
+            HorizontalSlide(itemIndex < shownItem);
         }
     }
 
@@ -277,13 +278,21 @@ public class ItemList : MonoBehaviour
                 Vector3 localPosLeft = new Vector3((shownItem - 1) * spacing, yOffset, 0f);
                 Vector3 localPosRight = new Vector3((shownItem + 1) * spacing, yOffset, 0f);
 
+                if (vertical)
+                {
+                    localPosLeft = new Vector3(xOffset, (shownItem - 1) * spacing, 0f);
+                    localPosRight = new Vector3(xOffset, (shownItem + 1) * spacing, 0f);
+                }
+
                 if (items[leftTemplate] == null)
                 {
                     Debug.Log("LEFT IS NULL");
                 }
 
-                items[leftTemplate].transform.localPosition = localPosLeft;
-                items[rightTemplate].transform.localPosition = localPosRight;
+                if (items[leftTemplate] != null)
+                    items[leftTemplate].transform.localPosition = localPosLeft;
+                if (items[rightTemplate] != null)
+                    items[rightTemplate].transform.localPosition = localPosRight;
 
                 ((IListItem)items[shownTemplate].GetComponent(typeof(IListItem))).SetData(listData[shownItem]);
 

@@ -154,6 +154,9 @@ public class GarageTests
     {
         using (Game game = WithCar(true))
         {
+            // A filter with no parts shows an empty list, with no error for the error log.
+            Assert.DoesNotContain("error report", game.Do("click UIController ShowScreen Settings", "click SettingsScreen EnableErrorLogging",
+                "click UIController ShowScreen Upgrade", "click UpgradeListHandler ApplyAppearanceFilter", "wait 0.5", "remote sent"));
             game.Do("click UIController ShowScreen Upgrade", "click UpgradeListHandler ApplyExhaustFilter", "click " + Part + ":ModificationDisplay OnBuyNow",
                 "click UI/Upgrade/Parts/List:ItemList SlideLeft", "click " + Part + "#2:ModificationDisplay OnBuyNow");
             string shown = game.Do("show");
@@ -161,6 +164,8 @@ public class GarageTests
             Assert.Contains(Part + "/InstallNow: Install", shown);
             Assert.Contains(Part + "#2/Installed: Installed", shown);
             Assert.Contains("UI/Header/Cash: $3,800", shown);
+            // The list goes forward and back to the part asked for.
+            Assert.Contains(Part + "/name: Ported Intake", game.Do("click UI/Upgrade/Parts/List:ItemList ShowItem 3", "click UI/Upgrade/Parts/List:ItemList ShowItem 0", "show " + Part));
             // Only the Performance Intake's 5% counts: both would make 0.227.
             Assert.Contains("UI/Vehicle/Power: 0.223", game.Do("click UIController HideNoCar", "show UI/Vehicle"));
         }
