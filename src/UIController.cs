@@ -660,7 +660,7 @@ public class UIController : MonoBehaviour
         }
         if (engineBlown)
         {
-            if ((Mathf.RoundToInt(Time.time /1000)) % 2 == 0)
+            if ((Mathf.RoundToInt(Time.time)) % 2 == 0)
             {
                 blownEngine.SetActive(true);
             }

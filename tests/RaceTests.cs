@@ -367,6 +367,8 @@ public class RaceTests
             StartCareerRace(game);
             game.Do(Stage);
             Assert.Contains("UI/Play/Controls/BlownEngine: Your engine blew up!", game.Do("wait " + Tree + "/Left/Green", "release", "wait UI/Play/Controls/BlownEngine", "show UI/Play"));
+            // It blinks: one of two looks 0.6 s apart finds it off.
+            Assert.Contains("UI/Play/Controls/BlownEngine is not shown", game.Do("wait 0.6", "show UI/Play/Controls/BlownEngine", "wait 0.6", "show UI/Play/Controls/BlownEngine"));
             for (int gear = 1; gear < 6; gear++) game.Do("press Shift", "release", "wait 2");
             string shown = game.Do("wait UI/RaceOver", "show UI/RaceOver");
             Assert.Contains("UI/RaceOver/engineState: 80%", shown);
