@@ -27,7 +27,7 @@ public class MouseRotate : MonoBehaviour
     void Start () 
     {
         Vector3 angles = transform.eulerAngles;
-        x = angles.y;
+        x = 0f;
         y = angles.x;
         distance = Vector3.Distance(transform.position, target.position);
         initialDistance = Vector3.Distance(transform.position, target.position);
@@ -123,6 +123,7 @@ public class MouseRotate : MonoBehaviour
         if(UIController.Instance) {
             Vector3 euler = UIController.Instance.turnTable.transform.localRotation.eulerAngles;
             UIController.Instance.turnTable.transform.localRotation = Quaternion.Euler(euler + new Vector3(0f, 0f, x));
+            x = 0f;
             UIController.Instance.rotateToDefault = false;
         }
         
