@@ -49,7 +49,7 @@ public class CommunicationUIHandler : MonoBehaviour
             Invoke("ShowFriendCount", 5f);
         }
 
-        if (Time.time - notificationShownTime > 2f)
+        if (Time.time - notificationShownTime > notificationDelay)
         {
             if (notificationQueue.Count > 0)
             {
