@@ -16,6 +16,13 @@ public class RateMePluginExample : MonoBehaviour
 		RateMe.setRemindMeDelay(new TimeSpan(0,24,0,0)); //reset the dialog after 24 hours
 	}
 	
+	void OnDestroy () 
+	{
+		RateMeListener.OnRateClickedEvent -= OnRateClicked;
+		RateMeListener.OnRemindMeClickedEvent -= OnRemindMeClicked;
+		RateMeListener.OnCancelClickedEvent -= OnCancelClicked;
+	}
+	
 	void OnGUI() 
 	{
 	}
