@@ -640,7 +640,6 @@ public class DisplayResults : MonoBehaviour
 				}
 				wonLost.text = "You lost!";
 				sponsorBonus.text = "---";
-				HandleStreak(false);
 				if (timeslips[index].finishTime < 5f && GameState.currentRace.DistanceInFeet() == 1320)
 				{
 					wonLost.text = "You won!";
@@ -651,11 +650,13 @@ public class DisplayResults : MonoBehaviour
 				}
 				else if (lossCost <= GameState.Cash)
 				{
+					HandleStreak(false);
 					totalWinnings.text = "-" + lossCost.ToString("$0,0");
 					payout.text = "-" + lossCost.ToString("$0,0");
 				}
 				else
 				{
+					HandleStreak(false);
 					totalWinnings.text = "-" + Utility.CashCostToGoldCost(lossCost) + "g";
 					payout.text = "-" + Utility.CashCostToGoldCost(lossCost) + "g";
 				}

@@ -66,6 +66,13 @@ public class MultiplayerTests
             Assert.Matches(@"chat to 77: \S+:PRIVATE_RACE_REQUEST:1:Speedy:\$400\|", shown);
             Assert.Matches(@"chat to 77: \S+:PRIVATE_RACE_READY:1:Speedy:\d{10}", shown);
             Assert.Contains("Now racing: Rico", game.Do("remote join Rico 77", "wait 1", "show UI/Message"));
+
+            // Rico's car now runs the quarter in under five seconds: the player is given the win, and only the win counts.
+            game.Do("remote car Backwoods 50000 1000 10", "remote run 0.4");
+            shown = Race(game, "Left");
+            Assert.Contains("UI/RaceOver/wonLost: You won!", shown);
+            Assert.Contains("UI/RaceOver/Session/WinsLosses: 2/0", shown);
+            Assert.Contains("UI/RaceOver/Session/Streak/Status: Win 13 more in a row to earn 10 gold!", shown);
         }
     }
 
