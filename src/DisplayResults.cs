@@ -315,7 +315,7 @@ public class DisplayResults : MonoBehaviour
 
 	public void NextRace()
 	{
-		if (GameState.currentRace.id + 2 < Race.CareerRaces.Length)
+		if (GameState.currentRace.id < Race.CareerRaces.Length)
 		{
 			GameState.currentRace = Race.CareerRaces[GameState.currentRace.id];
 			UIController.Instance.StartRace(UnityEngine.Random.Range(0, 2), createAI: true);
