@@ -113,6 +113,10 @@ public class HostScreen : MonoBehaviour
             comboAllMotor.enabled = false;
             ChooseAnyCombo();
         }
+        else
+        {
+            comboAllMotor.enabled = true;
+        }
 
         if (currentWager > GameState.Cash && Utility.CashCostToGoldCost(currentWager) > GameState.Gold)
         {
@@ -134,9 +138,9 @@ public class HostScreen : MonoBehaviour
 
         if (forceHeadsUp)
         {
-            ChooseHeadsUp();
-
             forceHeadsUp = false;
+
+            ChooseHeadsUp();
         }
 
         if (showRaceTypeOptions)
@@ -221,6 +225,8 @@ public class HostScreen : MonoBehaviour
 
         UIUtility.SetState(bracketRace, false);
         UIUtility.SetState(headsUpRace, true);
+
+        SetupScreen();
     }
 
     public void SetPublic()
