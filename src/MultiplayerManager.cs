@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using ExitGames.Client.Photon.Chat;
 using ExitGames.Client;
 using ExitGames.Client.Photon;
@@ -119,7 +120,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
         }
 
         MultiplayerManager.Instance.SendVehicle(PhotonNetwork.playerName + "|"
-                + GameState.CurrentVehicle.dialIn + "|" + GameState.CurrentVehicle.Serialized());
+                + GameState.CurrentVehicle.dialIn.ToString(CultureInfo.InvariantCulture) + "|" + GameState.CurrentVehicle.Serialized());
         MultiplayerManager.Instance.SetOpponentPlayerId(GameState.PlayerId);
 
         UIController.Instance.StartRace(laneIndex, false);
@@ -190,7 +191,8 @@ public class MultiplayerManager : Photon.MonoBehaviour
         networkCarStyle = string.Empty;
         MultiplayerRace race = ((MultiplayerRace)GameState.currentRace);
 
-        race.raceId = int.Parse(Utility.RandomString(6));
+        if (isHost)
+            race.raceId = int.Parse(Utility.RandomString(6));
 
         int idx = isHost ? race.hostLane : (race.hostLane == 0 ? 1 : 0);
         UIController.Instance.timing.dialIn[idx] = value;
@@ -249,7 +251,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
                 { "treeType", (int)race.treeType },
                 { "lane", race.hostLane },
                 { "isMember", GameState.IsMember },
-                { "color", GameState.CurrentVehicle.color.r.ToString() + "," + GameState.CurrentVehicle.color.g.ToString() + "," + GameState.CurrentVehicle.color.b.ToString() },
+                { "color", GameState.CurrentVehicle.color.r.ToString(CultureInfo.InvariantCulture) + "," + GameState.CurrentVehicle.color.g.ToString(CultureInfo.InvariantCulture) + "," + GameState.CurrentVehicle.color.b.ToString(CultureInfo.InvariantCulture) },
                 { "wheelieBars", GameState.CurrentVehicle.hasWheelieBar },
                 { "location", race.locationID },
                 { "distance", race.DistanceInFeet() },
@@ -354,7 +356,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
                     if (hostColor != null)
                     {
                         string[] hostColorSplit = hostColor.Split(',');
-                        Color newHostColor = new Color(float.Parse(hostColorSplit[0]), float.Parse(hostColorSplit[1]), float.Parse(hostColorSplit[2]));
+                        Color newHostColor = new Color(float.Parse(hostColorSplit[0], CultureInfo.InvariantCulture), float.Parse(hostColorSplit[1], CultureInfo.InvariantCulture), float.Parse(hostColorSplit[2], CultureInfo.InvariantCulture));
                         added.opponentColor = newHostColor;
                     }
                 }
@@ -502,7 +504,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
                     Style style = new Style();
                     style.HasWheelieBar = bool.Parse(pieces[6]);
                     string[] colorStrings = pieces[2].Split(',');
-                    style.Color = new Color(float.Parse(colorStrings[0]), float.Parse(colorStrings[1]), float.Parse(colorStrings[2]));
+                    style.Color = new Color(float.Parse(colorStrings[0], CultureInfo.InvariantCulture), float.Parse(colorStrings[1], CultureInfo.InvariantCulture), float.Parse(colorStrings[2], CultureInfo.InvariantCulture));
 
                     if (pieces[7].ToUpper() == "FULL SLICKS")
                     {
@@ -599,7 +601,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
                     }
                     opponentCarString = pieces[8] + " " + opBlockString + " on " + pieces[7];
 
-                    float.TryParse(pieces[1], out opDial);
+                    float.TryParse(pieces[1], NumberStyles.Float, CultureInfo.InvariantCulture, out opDial);
                 }
                 else
                 {
@@ -611,7 +613,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
                 Debug.Log("Network car was null when trying to set style");
             }
         }
-        catch (UnityEngine.UnityException e)
+        catch (Exception e)
         {
             Debug.Log("Could not set network style: " + e.Message);
         }
