@@ -507,12 +507,14 @@ public class RaceTiming : MonoBehaviour {
 						if (timeRemaining < 0) {
 							if (!autoStartReady [0]) {
 								timeslips [0].disqualified = true;
-								RedLight (0);
+								if (RedLight != null) {
+									RedLight (0);
+								}
 								LightOn (0, 6);
 								disqualified[0] = true;
 
 								if (GameState.currentRace.type == RaceType.MULTIPLAYER) {
-									MultiplayerManager.Instance.SendRedlighted (playerLaneIndex);
+									MultiplayerManager.Instance.SendRedlighted (0);
 								}
 
 								if (DQ != null) {
@@ -522,12 +524,14 @@ public class RaceTiming : MonoBehaviour {
 
 							if (!autoStartReady [1]) {
 								timeslips [1].disqualified = true;
-								RedLight (1);
+								if (RedLight != null) {
+									RedLight (1);
+								}
 								LightOn (1, 6);
 								disqualified[1] = true;
 
 								if (GameState.currentRace.type == RaceType.MULTIPLAYER) {
-									MultiplayerManager.Instance.SendRedlighted (playerLaneIndex);
+									MultiplayerManager.Instance.SendRedlighted (1);
 								}
 
 								if (DQ != null) {

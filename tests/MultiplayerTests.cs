@@ -175,6 +175,11 @@ public class MultiplayerTests
             Assert.Contains("UI/RaceOver/margin: DQ", shown);
             Assert.Contains("UI/RaceOver/Timeslip/quarterET/Them: ---", shown);
             Assert.Contains("UI/Header/Cash: $1,100", shown);
+
+            // Rico's lane (the left) is the one the countdown red-lights.
+            shown = game.Do("remote sent");
+            Assert.Contains("race: ReceiveRedlighted 0", shown);
+            Assert.DoesNotContain("race: ReceiveRedlighted 1", shown);
         }
     }
 
