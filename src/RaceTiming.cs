@@ -869,10 +869,12 @@ public class RaceTiming : MonoBehaviour {
 		} else if (previousDistance[laneIndex] < mileMPHTrapDistance && currentDistance > mileMPHTrapDistance) {
 			timeslips [laneIndex].trapMileTime = CorrectTime (currentDistance, currentTime, mileMPHTrapDistance, laneIndex);
 		} else if (previousDistance[laneIndex] < finishDistance && currentDistance > finishDistance) {
-			timeslips [laneIndex].realTimeFinish = currentTime;
-			timeslips [laneIndex].finishTime = CorrectTime (currentDistance, currentTime, finishDistance, laneIndex);
+			if (!runComplete [laneIndex]) {
+				timeslips [laneIndex].realTimeFinish = currentTime;
+				timeslips [laneIndex].finishTime = CorrectTime (currentDistance, currentTime, finishDistance, laneIndex);
+			}
 			timeslips [laneIndex].quarterMileTime = CorrectTime (currentDistance, currentTime, finishDistance, laneIndex);
-			float t = timeslips [laneIndex].finishTime - timeslips [laneIndex].trap1Time;
+			float t = timeslips [laneIndex].quarterMileTime - timeslips [laneIndex].trap1Time;
 			timeslips [laneIndex].trap1320MPH = Utility.Round ((float)((60 / (t * 88)) * 60));
 
 			if (GameState.currentRace.DistanceInFeet() == 1320) {
@@ -893,9 +895,11 @@ public class RaceTiming : MonoBehaviour {
 			}
 
 		} else if (previousDistance [laneIndex] < halfMileDistance && currentDistance > halfMileDistance) {
-			timeslips [laneIndex].realTimeFinish = currentTime;
+			if (!runComplete [laneIndex]) {
+				timeslips [laneIndex].realTimeFinish = currentTime;
+				timeslips [laneIndex].finishTime = CorrectTime (currentDistance, currentTime, halfMileDistance, laneIndex);
+			}
 			timeslips [laneIndex].halfMileTime = CorrectTime (currentDistance, currentTime, halfMileDistance, laneIndex);
-			timeslips [laneIndex].finishTime = CorrectTime (currentDistance, currentTime, halfMileDistance, laneIndex);
 			float t = timeslips [laneIndex].halfMileTime - timeslips [laneIndex].trapHalfMileTime;
 			timeslips [laneIndex].trapHalfMileMPH = Utility.Round ((float)((60 / (t * 88)) * 60));
 
