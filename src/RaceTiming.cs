@@ -927,7 +927,8 @@ public class RaceTiming : MonoBehaviour {
 	}
 
 	float CalculateFPS() {
-		return frameCount / (timeslips[playerLaneIndex].realTimeFinish - timeslips[playerLaneIndex].startTime);
+		float finish = runComplete[playerLaneIndex] ? timeslips[playerLaneIndex].realTimeFinish : Time.time;
+		return frameCount / (finish - timeslips[playerLaneIndex].startTime);
 	}
 
 	void SetTimingBoard(int laneIndex, Timeslip timeslip) {
