@@ -22,8 +22,8 @@ public static partial class Scene
         // The cars wait 4 m behind the line; the front wheels break the pre-stage beam half a metre
         // before it and the stage beam on it. Distances are measured from the line.
         timing.startingLine = At(strip, "StartingLine", -72f);
-        timing.preStagedBeam = At(strip, "PreStageBeam", -72.4f);
-        timing.stagedBeam = At(strip, "StageBeam", -71.9f);
+        timing.preStagedBeam = At(strip, "PreStageBeam", -72.5f);
+        timing.stagedBeam = At(strip, "StageBeam", -72f);
         setup.cameraStart = At(strip, "CameraStart", -84f);
         setup.cameraStart.localPosition += new Vector3(0f, 3f, 0f);
 
