@@ -189,6 +189,8 @@ public class Race
 			return "1/8";
 		} else if (DistanceInFeet() == 1320) {
 			return "1/4";
+		} else if (DistanceInFeet() == 5280) {
+			return "1";
 		} else {
 			return "1/2";
 		}
