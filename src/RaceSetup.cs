@@ -188,7 +188,7 @@ public class RaceSetup : MonoBehaviour
                 }
                 else
                 {
-					appliedStyle.showWheelieBars = true;
+					appliedStyle.showWheelieBars = false;
                 }
 
 				appliedStyle.SetAccessories(Style.Translate(appliedStyle, null));
