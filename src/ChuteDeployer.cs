@@ -37,8 +37,8 @@ public class ChuteDeployer : MonoBehaviour {
             chute1.transform.localScale = Vector3.Lerp(chute1.transform.localScale, finalScale, Time.deltaTime * speed);
             chute1.transform.localPosition = Vector3.Lerp(chute1.transform.localPosition, finalPosition, Time.deltaTime * speed);
 
-            chute2.transform.localScale = Vector3.Lerp(chute1.transform.localScale, finalScale, Time.deltaTime * speed);
-            chute2.transform.localPosition = Vector3.Lerp(chute1.transform.localPosition, finalPosition, Time.deltaTime * speed);
+            chute2.transform.localScale = Vector3.Lerp(chute2.transform.localScale, finalScale, Time.deltaTime * speed);
+            chute2.transform.localPosition = Vector3.Lerp(chute2.transform.localPosition, finalPosition, Time.deltaTime * speed);
 
             chuteAnchor1.transform.rotation = Quaternion.Euler(chuteAnchor1.transform.rotation.eulerAngles.x, chuteAnchor1.transform.rotation.eulerAngles.y, Mathf.LerpAngle(chuteAnchor1.transform.rotation.eulerAngles.z, rotationTarget, Time.deltaTime * speedRotate));
             chuteAnchor2.transform.rotation = Quaternion.Euler(chuteAnchor2.transform.rotation.eulerAngles.x, chuteAnchor2.transform.rotation.eulerAngles.y, Mathf.LerpAngle(chuteAnchor2.transform.rotation.eulerAngles.z, rotationTarget2, Time.deltaTime * speedRotate));
