@@ -235,7 +235,7 @@ public class TuneTable {
 	}
 	
 	public static TuneTable GetTune(float power) {
-		TuneTable best = TuneTable.tables[0];
+		TuneTable best = (TuneTable)TuneTable.tables[0].MemberwiseClone ();
 		best.LoadDefaults ();
 
 		foreach (TuneTable table in TuneTable.tables) {
@@ -243,7 +243,7 @@ public class TuneTable {
 				break;
 			}
 			
-			best = table;
+			best = (TuneTable)table.MemberwiseClone ();
 		}
 		
 		best.shiftLight = best.shiftRPM;

@@ -168,6 +168,13 @@ public class GarageTests
             Assert.Contains(Part + "/name: Ported Intake", game.Do("click UI/Upgrade/Parts/List:ItemList ShowItem 3", "click UI/Upgrade/Parts/List:ItemList ShowItem 0", "show " + Part));
             // Only the Performance Intake's 5% counts: both would make 0.227.
             Assert.Contains("UI/Vehicle/Power: 0.223", game.Do("click UIController HideNoCar", "show UI/Vehicle"));
+
+            // A tune bought at 367.5 and then at 357 is the 350 step's both times.
+            game.Do("click UIController ShowTune", "click TuneScreen BuyTune", "click UIController ShowScreen Upgrade", "click UpgradeListHandler ApplyExhaustFilter",
+                "click " + Part + ":ModificationDisplay OnInstallNow");
+            shown = game.Do("click UIController ShowTune", "click TuneScreen ShowScreen Launch", "click TuneScreen BuyTune", "show UI/Tune/Launch");
+            Assert.Contains("UI/Tune/Launch/revLimiter/Value: 7650", shown);
+            Assert.Contains("UI/Tune/Launch/shiftLight/Value: 7200", shown);
         }
     }
 
