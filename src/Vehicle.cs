@@ -328,12 +328,12 @@ public class Vehicle {
     }
 
     public void UninstallGroup(ModificationGroup group){
-        if (GameState.CurrentVehicle != null) {
-            for (int i = 0; i < GameState.CurrentVehicle.modifications.Length; i++) {
-                if (GameState.CurrentVehicle.modifications[i] < Modification.Modifications.Length) {
-                    Modification mod = Modification.Modifications[GameState.CurrentVehicle.modifications[i]];
+        if (modifications != null) {
+            for (int i = 0; i < modifications.Length; i++) {
+                if (modifications[i] < Modification.Modifications.Length) {
+                    Modification mod = Modification.Modifications[modifications[i]];
                     if (mod.group == group) {
-                        GameState.CurrentVehicle.RemoveModification(mod.id);
+                        RemoveModification(mod.id);
                     }
                 }
             }
@@ -510,7 +510,7 @@ public class Vehicle {
     public static void LoadUserData(Vehicle vehicle){
         int val = DataStore.GetInt(vehicle.resourceName, 0);
         string modificationData = DataStore.GetString(vehicle.resourceName + "Modifications", string.Empty);
-        string colorData = DataStore.GetString(vehicle.resourceName + "Color", ".5|.5|.5");
+        string colorData = DataStore.GetString(vehicle.resourceName + "Color", .5f + "|" + .5f + "|" + .5f);
         float dialIn = float.Parse(DataStore.GetString(vehicle.resourceName + "Dial", "0"));
         vehicle.HoodName = DataStore.GetString(vehicle.resourceName + "Hood", "Stock");
         vehicle.SpoilerName = DataStore.GetString(vehicle.resourceName + "Spoiler", "Stock");
@@ -816,13 +816,13 @@ public class Vehicle {
     public string PowerAdder{
         get {
             string value = "Naturally Aspirated";
-            if (GameState.CurrentVehicle.hasBlower) {
+            if (hasBlower) {
                 value = "Blown";
             }
-            if (GameState.CurrentVehicle.hasNitrous) {
+            if (hasNitrous) {
                 value = "Nitrous";
             }
-            if (GameState.CurrentVehicle.hasTurbo) {
+            if (hasTurbo) {
                 value = "Turbo";
             }
             return value;

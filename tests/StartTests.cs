@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 public class StartTests
@@ -22,6 +23,26 @@ public class StartTests
             Assert.DoesNotContain("TutorialNag", shown);
             Assert.Contains("UI/Header/Cash: $21,000", shown);
             Assert.Contains("UI/Main/NoCar/Text:", shown);
+        }
+    }
+
+    // A device whose locale writes decimals with a comma sets up its cars on the first run.
+    [Fact]
+    public void FirstRunOnADeviceWithADecimalCommaSetsUpTheCars()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            using (Game game = new Game())
+            {
+                Assert.Contains("UI/Header/Cash: $21.000", game.Do("show UI/Header"));
+                Assert.Contains("UI/Vehicle/Right/Purchase/Cash: $20.000", game.Do("click UIController TutorialNever", "click UIController HideNoCar", "show UI/Vehicle/Right"));
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
         }
     }
 
