@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class SetDialIn : MonoBehaviour
@@ -8,7 +9,7 @@ public class SetDialIn : MonoBehaviour
 
     public void OnEnable()
     {
-        current.text = GameState.CurrentVehicle.dialIn.ToString();
+        current.text = GameState.CurrentVehicle.dialIn.ToString(CultureInfo.InvariantCulture);
     }
 
 	public void Backspace()
@@ -44,7 +45,7 @@ public class SetDialIn : MonoBehaviour
 
         try
         {
-            float fval = float.Parse(current.text + character);
+            float fval = float.Parse(current.text + character, CultureInfo.InvariantCulture);
 
             if (fval > 20)
             {
@@ -66,7 +67,7 @@ public class SetDialIn : MonoBehaviour
         Debug.Log("Done entering dial in");
         try
         {
-            float val = float.Parse(current.text);
+            float val = float.Parse(current.text, CultureInfo.InvariantCulture);
 
             if(val == 0)
             {
