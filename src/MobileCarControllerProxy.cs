@@ -141,6 +141,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 		RaceTiming.Instance.Reset -= HandleReset;
 		RaceTiming.Instance.Staged -= HandleStaged;
 		RaceTiming.Instance.DQ -= HandleDQ;
+		RaceTiming.Instance.GreenLightExpected -= GreenLightExpected;
 
 		destroyed = true;
 	}
@@ -192,6 +193,7 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 			MultiplayerManager.Instance.hadNetworkedCar = false;
 		}
 		
+		RaceTiming.Instance.Reset -= HandleReset;
 		RaceTiming.Instance.Reset += HandleReset;
 				
 		originalFrontGrip = carAxles.frontAxle.forwardGripFactor;
@@ -211,6 +213,9 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 		isDQd = false;
 		
 		launched = false;
+		triggerLaunch = false;
+		launchReleased = 0;
+		launchHelperAmount = -1;
 		staged = false;
 		preStaged = false;
 		greenLight = false;
@@ -245,11 +250,14 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 		fullStageDelay = UnityEngine.Random.Range (fullStageDelayMin, fullStageDelayMax);
 		burnoutTime = UnityEngine.Random.Range (minBurnoutTime, maxBurnoutTime);
 		
+		RaceTiming.Instance.GreenLightExpected -= GreenLightExpected;
 		RaceTiming.Instance.GreenLightExpected += GreenLightExpected;
 		
 		UIController.Instance.brakeButton.SetActive(false);
 		
+		RaceTiming.Instance.Staged -= HandleStaged;
 		RaceTiming.Instance.Staged += HandleStaged;
+		RaceTiming.Instance.DQ -= HandleDQ;
 		RaceTiming.Instance.DQ += HandleDQ;
 				
 		maxRPM = carDrivetrain.maxRPM;
