@@ -591,7 +591,6 @@ public class ApplyVehicleStyle : MonoBehaviour
         {
             reflection = 0.1f;
         }
-        alternativeMaterial = new Material(mainMaterial);
 
         if (wrapControl != null && wrapControl.rend != null)
         {
@@ -610,6 +609,7 @@ public class ApplyVehicleStyle : MonoBehaviour
 
         if (useAlternativeMaterial && bodyRenderer != null)
         {
+            alternativeMaterial = new Material(mainMaterial);
             Material[] mats = new Material[bodyRenderer.materials.Length];
             bodyRenderer.materials.CopyTo(mats, 0);
 
@@ -659,7 +659,6 @@ public class ApplyVehicleStyle : MonoBehaviour
             reflection = 0.1f;
         }
 
-        alternativeMaterial = new Material(mainMaterial);
         if (wrapControl != null && wrapControl.rend != null)
         {
             if (reflection == 0.0f)
@@ -679,6 +678,7 @@ public class ApplyVehicleStyle : MonoBehaviour
 
         if (useAlternativeMaterial && bodyRenderer != null)
         {
+            alternativeMaterial = new Material(mainMaterial);
             Material[] mats = new Material[bodyRenderer.materials.Length];
             bodyRenderer.materials.CopyTo(mats, 0);
 
