@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class Vehicle {
     public int[] modifications = new int[0];
@@ -740,7 +741,7 @@ public class Vehicle {
     public string Serialized(){
         LoadUserData();
         string combo = string.Empty;
-        combo = color.r + "," + color.g + "," + color.b;
+        combo = color.r.ToString(CultureInfo.InvariantCulture) + "," + color.g.ToString(CultureInfo.InvariantCulture) + "," + color.b.ToString(CultureInfo.InvariantCulture);
         combo += "|";
         combo += hasBlower.ToString();
         combo += "|";
