@@ -9,8 +9,8 @@ public static partial class Scene
     static void BuildMultiplayer(UIController controller, GameObject host)
     {
         MultiplayerScreen screen = controller.raceScreen.multiplayerScreen;
-        GameObject m = screen.gameObject;
-        screen.main = Child(m, "Main");
+        GameObject multiplayer = screen.gameObject;
+        screen.main = Child(multiplayer, "Main");
         var types = new[]
         {
             (MultiplayerRaceType.HEADS_UP, "HeadsUp", "Heads up"), (MultiplayerRaceType.GRUDGE, "Grudge", "Grudge"), (MultiplayerRaceType.BRACKET, "Bracket", "Bracket"),
@@ -19,7 +19,7 @@ public static partial class Scene
         foreach ((MultiplayerRaceType type, string name, string text) in types)
         {
             UILabel count = Child<UILabel>(Label(screen.main, name, text).gameObject, "Count");
-            Lobby lobby = Child<Lobby>(m, name + "Lobby", false);
+            Lobby lobby = Child<Lobby>(multiplayer, name + "Lobby", false);
             lobby.raceType = type;
             lobby.nameValue = text;
             lobby.grid = Child<UIGrid>(lobby.gameObject, "Races");
