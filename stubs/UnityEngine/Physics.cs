@@ -57,8 +57,7 @@ namespace UnityEngine
         internal float Hit(Ray ray)
         {
             Quaternion inverse = Quaternion.Inverse(transform.rotation);
-            Vector3 scale = transform.lossyScale;
-            Vector3 half = Vector3.Scale(size, scale) * 0.5f;
+            Vector3 half = Vector3.Scale(size, transform.lossyScale) * 0.5f;
             Vector3 o = inverse * (ray.origin - transform.position);
             Vector3 d = inverse * ray.direction;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
