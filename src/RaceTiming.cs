@@ -819,14 +819,14 @@ public class RaceTiming : MonoBehaviour {
 			timeslips [laneIndex].threeThirtyFootTime = CorrectTime (currentDistance, currentTime, threeThirtyFootDistance, laneIndex);
 
 			float t = timeslips [laneIndex].threeThirtyFootTime - timeslips [laneIndex].trap330Time;
-			timeslips [laneIndex].trap330MPH = Utility.Round ((float)((60 / (t * 88)) * 60));
+			timeslips [laneIndex].trap330MPH = Utility.Round ((60 / (t * 88)) * 60);
 		} else if(previousDistance[laneIndex] < sixSixtyMPHTrapDistance && currentDistance > sixSixtyMPHTrapDistance) {
 			timeslips [laneIndex].trap660Time = CorrectTime (currentDistance, currentTime, sixSixtyMPHTrapDistance, laneIndex);
 		} else if (previousDistance[laneIndex] < sixSixtyFootDistance && currentDistance > sixSixtyFootDistance) {
 			timeslips [laneIndex].sixSixtyFootTime = CorrectTime (currentDistance, currentTime, sixSixtyFootDistance, laneIndex);
 
 			float t = timeslips [laneIndex].sixSixtyFootTime - timeslips [laneIndex].trap660Time;
-			timeslips [laneIndex].trap660MPH = Utility.Round ((float)((60 / (t * 88)) * 60));
+			timeslips [laneIndex].trap660MPH = Utility.Round ((60 / (t * 88)) * 60);
 
 			if (IntervalTime != null) {
 				IntervalTime (laneIndex, timeslips [laneIndex], RunStage.SIXSIXTY);
@@ -857,7 +857,7 @@ public class RaceTiming : MonoBehaviour {
 		}  else if (previousDistance[laneIndex] < thousandFootDistance && currentDistance > thousandFootDistance) {
 			timeslips [laneIndex].thousandFootTime = CorrectTime (currentDistance, currentTime, thousandFootDistance, laneIndex);
 			float t = timeslips [laneIndex].thousandFootTime - timeslips [laneIndex].trap1000Time;
-			timeslips [laneIndex].trap1000MPH = Utility.Round ((float)((60 / (t * 88)) * 60));
+			timeslips [laneIndex].trap1000MPH = Utility.Round ((60 / (t * 88)) * 60);
 
 			if (IntervalTime != null) {
 				IntervalTime (laneIndex, timeslips [laneIndex], RunStage.THOUSAND);
@@ -875,7 +875,7 @@ public class RaceTiming : MonoBehaviour {
 			}
 			timeslips [laneIndex].quarterMileTime = CorrectTime (currentDistance, currentTime, finishDistance, laneIndex);
 			float t = timeslips [laneIndex].quarterMileTime - timeslips [laneIndex].trap1Time;
-			timeslips [laneIndex].trap1320MPH = Utility.Round ((float)((60 / (t * 88)) * 60));
+			timeslips [laneIndex].trap1320MPH = Utility.Round ((60 / (t * 88)) * 60);
 
 			if (GameState.currentRace.DistanceInFeet() == 1320) {
 				if (IntervalTime != null) {
@@ -901,7 +901,7 @@ public class RaceTiming : MonoBehaviour {
 			}
 			timeslips [laneIndex].halfMileTime = CorrectTime (currentDistance, currentTime, halfMileDistance, laneIndex);
 			float t = timeslips [laneIndex].halfMileTime - timeslips [laneIndex].trapHalfMileTime;
-			timeslips [laneIndex].trapHalfMileMPH = Utility.Round ((float)((60 / (t * 88)) * 60));
+			timeslips [laneIndex].trapHalfMileMPH = Utility.Round ((60 / (t * 88)) * 60);
 
 			if (GameState.currentRace.DistanceInFeet() == 2640) {
 				if (IntervalTime != null) {
