@@ -997,10 +997,10 @@ public class UIController : MonoBehaviour
         }
         Vehicle vehicle = Vehicle.Vehicles[vehicleIndex];
         Vehicle.LoadUserData(vehicle);
-        vehiclePower.value = (float) vehicle.TotalPower / 1650f;
-        vehicleGrip.value = (float) vehicle.TotalGrip / 5f;
-        vehicleWeight.value = (float) vehicle.TotalWeight / 1200f;
-        vehicleStrength.value = (float) vehicle.TotalStrength / 96f;
+        vehiclePower.value = vehicle.TotalPower / 1650f;
+        vehicleGrip.value = vehicle.TotalGrip / 5f;
+        vehicleWeight.value = vehicle.TotalWeight / 1200f;
+        vehicleStrength.value = vehicle.TotalStrength / 96f;
         
 		if (GameState.CurrentVehicle != null && vehicle.resourceName == GameState.CurrentVehicle.resourceName)
         {
