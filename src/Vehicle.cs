@@ -111,7 +111,7 @@ public class Vehicle {
     }
 
     public float MaxRevs(){
-        float difference = (float)(TotalStrength - baseStrength);
+        float difference = TotalStrength - baseStrength;
 
         if( TotalStrength == baseStrength)
         {
