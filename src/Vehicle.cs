@@ -509,7 +509,7 @@ public class Vehicle {
     }
 
     public static void LoadUserData(Vehicle vehicle){
-        int val = DataStore.GetInt(vehicle.resourceName, 0);
+        int owned = DataStore.GetInt(vehicle.resourceName, 0);
         string modificationData = DataStore.GetString(vehicle.resourceName + "Modifications", string.Empty);
         string colorData = DataStore.GetString(vehicle.resourceName + "Color", .5f + "|" + .5f + "|" + .5f);
         float dialIn = float.Parse(DataStore.GetString(vehicle.resourceName + "Dial", "0"));
@@ -542,7 +542,7 @@ public class Vehicle {
         vehicle.frontWheelColor = string.Empty;
         vehicle.rearWheelColor = string.Empty;
 
-        vehicle.isOwned = (val == 1) ? true : false;
+        vehicle.isOwned = (owned == 1) ? true : false;
         vehicle.tune.LoadDefaults();
         vehicle.tune = new TuneTable(DataStore.GetString(vehicle.resourceName + "Tune", string.Empty));
         vehicle.dialIn = dialIn;
