@@ -47,11 +47,11 @@ public class WrapScreen : MonoBehaviour {
 		
 		foreach (Texture wrap in wraps)
 		{
-			GameObject gameObject = (GameObject)Instantiate(wrapInstancePrefab);
-			gameObject.GetComponent<WrapButton>().Initialize(wrap);
-			gameObject.transform.parent = wrapGrid.transform;
-			gameObject.transform.localScale = new Vector3(1,1,1);
-			gameObject.transform.localPosition = new Vector3(0,0,0);
+			GameObject wrapInstance = (GameObject)Instantiate(wrapInstancePrefab);
+			wrapInstance.GetComponent<WrapButton>().Initialize(wrap);
+			wrapInstance.transform.parent = wrapGrid.transform;
+			wrapInstance.transform.localScale = new Vector3(1,1,1);
+			wrapInstance.transform.localPosition = new Vector3(0,0,0);
 		}
 		
 		wrapGrid.GetComponent<UIGrid>().Reposition();
