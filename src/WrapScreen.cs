@@ -339,8 +339,8 @@ public class WrapScreen : MonoBehaviour {
 		if (wrapControl && wrapControl.wrapControl)
 		{
 			string name = texture.name.Replace("_thumb",string.Empty);
-			Texture texture2 = (Texture)Resources.Load(name);
-			wrapControl.wrapControl.SetWrapTexture(layer, texture2);
+			Texture wrapTexture = (Texture)Resources.Load(name);
+			wrapControl.wrapControl.SetWrapTexture(layer, wrapTexture);
 		}
 	}
 	
@@ -350,14 +350,14 @@ public class WrapScreen : MonoBehaviour {
 		{
 			
 			string name = texture.name.Replace("_thumb",string.Empty);
-			Texture texture2 = (Texture)Resources.Load(name);
+			Texture wrapTexture = (Texture)Resources.Load(name);
 			if (wrapControl.hoodWrapControls != null)
 			{
 				for (int i = 0; i < wrapControl.hoodWrapControls.Length;i++)
 				{
 					if (wrapControl.hoodWrapControls[i] != null)
 					{
-						wrapControl.hoodWrapControls[i].SetWrapTexture(layer, texture2);						
+						wrapControl.hoodWrapControls[i].SetWrapTexture(layer, wrapTexture);						
 					}	
 				}
 			}			
