@@ -157,8 +157,8 @@ public class TuneTable {
 	}
 	
 	public static float CalculateDialIn (float power) {
-		int high = 350;
-		int low=1800;
+		int powerLow = 350;
+		int powerHigh=1800;
 		
 		float dialInLow = 13.5f;
 		float dialInHigh = 5.6f;
@@ -166,19 +166,19 @@ public class TuneTable {
 		foreach (TuneTable table in tables) {
 			if (table.powerLevel <= power) {
 				dialInLow = table.dialIn;
-				high = (int)table.powerLevel;
+				powerLow = (int)table.powerLevel;
 			}
 			
 			if (table.powerLevel >= power && dialInHigh == 5.6f) {
 				dialInHigh = table.dialIn;
-				low = (int)table.powerLevel;
+				powerHigh = (int)table.powerLevel;
 			}
 		}
 		
 		if (dialInLow == dialInHigh) {
 			return dialInLow;
 		} else {
-			return dialInHigh + (dialInLow - dialInHigh - (dialInLow - dialInHigh) * ((power - high) / (low - high)));
+			return dialInHigh + (dialInLow - dialInHigh - (dialInLow - dialInHigh) * ((power - powerLow) / (powerHigh - powerLow)));
 		}
 	}
 	
