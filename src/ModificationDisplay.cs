@@ -138,10 +138,10 @@ public class ModificationDisplay : MonoBehaviour, IListItem
         float shownWeight = GameState.CurrentVehicle.TotalWeight;
         float shownStrength = GameState.CurrentVehicle.TotalStrength;
 
-        power.value = shownPower / 1650f;
-        grip.value = shownGrip / 5.00f;
-        weight.value = shownWeight / 1200f;
-        strength.value = shownStrength / 96f;
+        power.value = shownPower / GameState.MAX_POWER;
+        grip.value = shownGrip / GameState.MAX_GRIP;
+        weight.value = shownWeight / GameState.MAX_WEIGHT;
+        strength.value = shownStrength / GameState.MAX_STRENGTH;
 
         if (isInstalled || eliminatedByGroup) {
             newPower.value = 0;
@@ -163,10 +163,10 @@ public class ModificationDisplay : MonoBehaviour, IListItem
                 Debug.Log("Current grip: " + shownGrip);
             }
 
-            newPower.value = (shownPower + shownPower * (modification.power / 100f)) / 1650f;
-            newGrip.value = (shownGrip + shownGrip * (modification.grip / 100f)) / 5.00f;
-            newWeight.value = (shownWeight - shownWeight * (modification.weight / 100f)) / 1200f;
-            newStrength.value = (shownStrength + shownStrength * (modification.strength / 100f)) / 96f;
+            newPower.value = (shownPower + shownPower * (modification.power / 100f)) / GameState.MAX_POWER;
+            newGrip.value = (shownGrip + shownGrip * (modification.grip / 100f)) / GameState.MAX_GRIP;
+            newWeight.value = (shownWeight - shownWeight * (modification.weight / 100f)) / GameState.MAX_WEIGHT;
+            newStrength.value = (shownStrength + shownStrength * (modification.strength / 100f)) / GameState.MAX_STRENGTH;
 
             powerAddition.text = "+" + Mathf.RoundToInt(modification.power) + "%"; ;
             gripAddition.text = "+" + Mathf.RoundToInt(modification.grip) + "%";
