@@ -720,7 +720,7 @@ public class GameState
             }
             else if (state > 195f)
             {
-                return Mathf.Min(TUNE_PAYOUT * tireSize, GameState.TUNE_PAYOUT);
+                return Mathf.Min(100 * tireSize, 100);
             }
             else if (state > 190f)
             {
@@ -728,7 +728,7 @@ public class GameState
             }
             else if (state > 185f)
             {
-                return Mathf.Min(150 * tireSize, COST_EXPRESS_SERVICE);
+                return Mathf.Min(150 * tireSize, 200);
             }
             else if (state > 180f)
             {
@@ -736,19 +736,19 @@ public class GameState
             }
             else if (state > 175f)
             {
-                return Mathf.Min(COST_EXPRESS_SERVICE * tireSize, 400);
+                return Mathf.Min(200 * tireSize, 400);
             }
             else if (state > 170f)
             {
-                return Mathf.Min(COST_EXPRESS_SERVICE * tireSize, 600);
+                return Mathf.Min(200 * tireSize, 600);
             }
             else if (state > 165f)
             {
-                return Mathf.Min(COST_EXPRESS_SERVICE * tireSize, 800);
+                return Mathf.Min(200 * tireSize, 800);
             }
             else
             {
-                return Mathf.Min(COST_EXPRESS_SERVICE * tireSize, 1000);
+                return Mathf.Min(200 * tireSize, 1000);
             }
         }
     }
