@@ -695,23 +695,23 @@ public class GameState
             }
             float state = (TireStatePercentage + EngineStatePercentage) * 100f;
 
-            int tireSize = Mathf.RoundToInt(CurrentVehicle.TotalPower / 300f) * 4;
+            int powerFactor = Mathf.RoundToInt(CurrentVehicle.TotalPower / 300f) * 4;
 
-            if (tireSize == 4)
+            if (powerFactor == 4)
             {
-                tireSize = 1;
+                powerFactor = 1;
             }
-            if (tireSize == 8)
+            if (powerFactor == 8)
             {
-                tireSize = 4;
+                powerFactor = 4;
             }
-            if (tireSize == 12)
+            if (powerFactor == 12)
             {
-                tireSize = 8;
+                powerFactor = 8;
             }
-            if (tireSize == 16)
+            if (powerFactor == 16)
             {
-                tireSize = 14;
+                powerFactor = 14;
             }
 
             if (state == 200f)
@@ -720,35 +720,35 @@ public class GameState
             }
             else if (state > 195f)
             {
-                return Mathf.Min(100 * tireSize, 100);
+                return Mathf.Min(100 * powerFactor, 100);
             }
             else if (state > 190f)
             {
-                return Mathf.Min(120 * tireSize, 120);
+                return Mathf.Min(120 * powerFactor, 120);
             }
             else if (state > 185f)
             {
-                return Mathf.Min(150 * tireSize, 200);
+                return Mathf.Min(150 * powerFactor, 200);
             }
             else if (state > 180f)
             {
-                return Mathf.Min(160 * tireSize, 300);
+                return Mathf.Min(160 * powerFactor, 300);
             }
             else if (state > 175f)
             {
-                return Mathf.Min(200 * tireSize, 400);
+                return Mathf.Min(200 * powerFactor, 400);
             }
             else if (state > 170f)
             {
-                return Mathf.Min(200 * tireSize, 600);
+                return Mathf.Min(200 * powerFactor, 600);
             }
             else if (state > 165f)
             {
-                return Mathf.Min(200 * tireSize, 800);
+                return Mathf.Min(200 * powerFactor, 800);
             }
             else
             {
-                return Mathf.Min(200 * tireSize, 1000);
+                return Mathf.Min(200 * powerFactor, 1000);
             }
         }
     }
