@@ -41,7 +41,6 @@ public class CommunicationHandler : MonoBehaviour, IChatClientListener
     public event NotAFriendHandler NotAFriendReceived;
 
 
-    static Dictionary<string, int> aap;
     public bool debug = true;
     public int refreshDelay = 10;
     private int frameCount = 1;
