@@ -87,8 +87,7 @@ public class CommunicationHandler : MonoBehaviour, IChatClientListener
 
         if (GameState.LoggedIn)
         {
-            AuthenticationValues x = new AuthenticationValues(GameState.PlayerId.ToString());
-            communicationClient.Connect(MultiplayerManager.chatAppID, MultiplayerManager.multiplayerVersion, x);
+            communicationClient.Connect(MultiplayerManager.chatAppID, MultiplayerManager.multiplayerVersion, new AuthenticationValues(GameState.PlayerId.ToString()));
             if (debug) Debug.Log("Connecting to chat...");
         }
         
