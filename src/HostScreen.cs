@@ -472,12 +472,12 @@ public class HostScreen : MonoBehaviour
 
         try
         {      
-            string withWager = wager.text;
-            withWager = withWager.Replace("|", string.Empty);
-            withWager = withWager.Replace(",", string.Empty);
-            withWager = withWager.Replace("$", string.Empty);
+            string wagerText = wager.text;
+            wagerText = wagerText.Replace("|", string.Empty);
+            wagerText = wagerText.Replace(",", string.Empty);
+            wagerText = wagerText.Replace("$", string.Empty);
 
-            currentWager = int.Parse(withWager);
+            currentWager = int.Parse(wagerText);
 
             DisplayWager();
 
