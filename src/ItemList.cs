@@ -112,8 +112,7 @@ public class ItemList : MonoBehaviour
             {
                 for (int i = 0; i < recycleCount && i < dataItems.Length; i++)
                 {
-                    GameObject g = (GameObject)Instantiate(itemTemplatePrefab);
-                    items[i] = g;
+                    items[i] = (GameObject)Instantiate(itemTemplatePrefab);
                 }
             }
 
