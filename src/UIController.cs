@@ -997,10 +997,10 @@ public class UIController : MonoBehaviour
         }
         Vehicle vehicle = Vehicle.Vehicles[vehicleIndex];
         Vehicle.LoadUserData(vehicle);
-        vehiclePower.value = vehicle.TotalPower / 1650f;
-        vehicleGrip.value = vehicle.TotalGrip / 5f;
-        vehicleWeight.value = vehicle.TotalWeight / 1200f;
-        vehicleStrength.value = vehicle.TotalStrength / 96f;
+        vehiclePower.value = vehicle.TotalPower / GameState.MAX_POWER;
+        vehicleGrip.value = vehicle.TotalGrip / GameState.MAX_GRIP;
+        vehicleWeight.value = vehicle.TotalWeight / GameState.MAX_WEIGHT;
+        vehicleStrength.value = vehicle.TotalStrength / GameState.MAX_STRENGTH;
         
 		if (GameState.CurrentVehicle != null && vehicle.resourceName == GameState.CurrentVehicle.resourceName)
         {
