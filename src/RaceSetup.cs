@@ -106,7 +106,7 @@ public class RaceSetup : MonoBehaviour
 	        {
 	            if (GameState.CurrentVehicle.HasModificationInstalled(Modification.GetByName("Wheelie Bar").id))
 	            {
-	                wheelieBar.Height = (float)GameState.CurrentVehicle.tune.wheelieBarHeight;
+	                wheelieBar.Height = GameState.CurrentVehicle.tune.wheelieBarHeight;
 	                wheelieBar.Initialize();
 	            }
 	            else
