@@ -686,9 +686,9 @@ public class DisplayResults : MonoBehaviour
 		{
 			wonLost.text = "Nice run!";
 			sponsorBonus.text = "---";
-			payout.text = 100.ToString("$0,0");
-			GameState.AddCash(100L);
-			totalWinnings.text = 100.ToString("$0,0");
+			payout.text = GameState.TUNE_PAYOUT.ToString("$0,0");
+			GameState.AddCash(GameState.TUNE_PAYOUT);
+			totalWinnings.text = GameState.TUNE_PAYOUT.ToString("$0,0");
 		}
 		else
 		{
