@@ -235,7 +235,7 @@ public class DisplayResults : MonoBehaviour
 		if (GameState.currentRace.type == RaceType.MULTIPLAYER && GameState.RacerName.ToUpper() != "GUEST")
 		{
 			GameState.RacesToday++;
-			if (GameState.RacesToday == 50 && !streakBonusPaid)
+			if (GameState.RacesToday == GameState.dailyRacesThreshold && !streakBonusPaid)
 			{
 				GameState.AddGold(GameState.dailyRacesBonus);
 				UIController.Instance.PopMessage(GameState.dailyRacesThreshold + " races today! You get " + GameState.dailyRacesBonus + " Gold!");
