@@ -511,7 +511,6 @@ public class DisplayResults : MonoBehaviour
 		{
 			opponentLane = 0;
 		}
-		int index = opponentLane;
 		Debug.Log("1000 ET: " + timeslips[RaceTiming.Instance.playerLaneIndex].thousandFootTime);
 		Debug.Log("1000 MPH: " + timeslips[RaceTiming.Instance.playerLaneIndex].trap1000MPH);
 		myName.gameObject.SetActive(value: false);
@@ -522,7 +521,7 @@ public class DisplayResults : MonoBehaviour
 		repair.SetActive(GameState.currentRace.type != RaceType.HIREDGUN);
 		if (timeslips.Length > 1)
 		{
-			PopulateSlip(timeslips[index], 1);
+			PopulateSlip(timeslips[opponentLane], 1);
 		}
 		if (!GameState.currentRace.isTutorial && GameState.currentRace.type != RaceType.TESTNTUNE && GameState.currentRace.type != RaceType.HIREDGUN)
 		{
@@ -640,7 +639,7 @@ public class DisplayResults : MonoBehaviour
 				}
 				wonLost.text = "You lost!";
 				sponsorBonus.text = "---";
-				if (timeslips[index].finishTime < 5f && GameState.currentRace.DistanceInFeet() == 1320)
+				if (timeslips[opponentLane].finishTime < 5f && GameState.currentRace.DistanceInFeet() == 1320)
 				{
 					wonLost.text = "You won!";
 					HandleStreak(true);
@@ -663,7 +662,7 @@ public class DisplayResults : MonoBehaviour
 			}
 			else
 			{
-				if (RaceTiming.Instance.disqualified[index])
+				if (RaceTiming.Instance.disqualified[opponentLane])
 				{
 					margin.text = "DQ";
 				}
