@@ -298,13 +298,13 @@ public class MultiplayerManager : Photon.MonoBehaviour
             {
                 string hostName = (string)room.customProperties["racerName"];
                 string hostPassword = (string)room.customProperties["password"];
-                MultiplayerRaceType t = (MultiplayerRaceType)(int)room.customProperties["type"];
-                int w = (int)room.customProperties["wager"];
-                string p = (string)room.customProperties["powerAdder"];
-                string tx = (string)room.customProperties["tires"];
-                float d = (float)room.customProperties["dial"];
-                TreeType e = (TreeType)(int)room.customProperties["treeType"];
-                int ln = (int)room.customProperties["lane"];
+                MultiplayerRaceType raceType = (MultiplayerRaceType)(int)room.customProperties["type"];
+                int wager = (int)room.customProperties["wager"];
+                string powerAdder = (string)room.customProperties["powerAdder"];
+                string tires = (string)room.customProperties["tires"];
+                float dialIn = (float)room.customProperties["dial"];
+                TreeType treeType = (TreeType)(int)room.customProperties["treeType"];
+                int hostLane = (int)room.customProperties["lane"];
                 int distanceInFeet = (int)room.customProperties["distance"];
                 int comboType = (int)room.customProperties["comboType"];
                 int tireType = (int)room.customProperties["tireType"];
@@ -329,7 +329,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
                 if (room.customProperties["raceId"] != null)
                     raceId = int.Parse(room.customProperties["raceId"].ToString());
 
-                MultiplayerRace added = new MultiplayerRace(hostName, d, w, p, tx, t, hostPassword, e, ln, tireType, comboType, blockType, repString);
+                MultiplayerRace added = new MultiplayerRace(hostName, dialIn, wager, powerAdder, tires, raceType, hostPassword, treeType, hostLane, tireType, comboType, blockType, repString);
                 added.SetDistanceInFeet(distanceInFeet);
                 added.locationID = locationId;
                 added.opponentPlayerId = hostId;
