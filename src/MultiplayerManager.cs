@@ -491,10 +491,10 @@ public class MultiplayerManager : Photon.MonoBehaviour
                 string[] pieces = networkCarStyle.Split(new char[] { '|' });
 
                 networkCar.GetComponent<Rigidbody>().isKinematic = true;
-                Axles a = networkCar.GetComponent<Axles>();
-                if (a != null)
+                Axles axles = networkCar.GetComponent<Axles>();
+                if (axles != null)
                 {
-                    a.enabled = false;
+                    axles.enabled = false;
                 }
 
                 ApplyVehicleStyle apply = networkCar.GetComponent<ApplyVehicleStyle>();
