@@ -88,7 +88,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
     {
         UIController.Instance.enterDialIn.SetActive(false);
         currentRoom = PhotonNetwork.room.name;
-        int opponentLaneIndex = (int)PhotonNetwork.room.customProperties["lane"];
+        int hostLaneIndex = (int)PhotonNetwork.room.customProperties["lane"];
         if (isHost)
             UIController.Instance.ShowWaiting();
         if (isHost)
@@ -100,7 +100,7 @@ public class MultiplayerManager : Photon.MonoBehaviour
             PhotonNetwork.room.visible = false;
             PhotonNetwork.room.open = false;
         }
-        int laneIndex = isHost ? opponentLaneIndex : (opponentLaneIndex == 0 ? 1 : 0);
+        int laneIndex = isHost ? hostLaneIndex : (hostLaneIndex == 0 ? 1 : 0);
 
         MultiplayerRace race = (MultiplayerRace)GameState.currentRace;
         if (race.multiplayerRaceType == MultiplayerRaceType.BRACKET || race.multiplayerRaceType == MultiplayerRaceType.INDEX1050 ||
