@@ -571,12 +571,12 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 				Ray ray = UIController.Instance.uiCamera.ScreenPointToRay(Input.mousePosition);
 				if(Physics.Raycast(ray, out hit, 100) && hit.collider.gameObject.name == "Purge" && !staged && !launched && purge != null && purge.Length > 0)
 				{
-					int t = 0;
+					int purgeIndex = 0;
 					foreach(ParticleSystem fire in purge)
 					{
 						if(!fire.enableEmission)
 						{
-							if(t == 0 || (t == 1 && doublePurge)) {
+							if(purgeIndex == 0 || (purgeIndex == 1 && doublePurge)) {
                                 fire.enableEmission = true;
 								fire.Play();
 								if(GameState.currentRace.type == RaceType.MULTIPLAYER && photonView.isMine) {
@@ -589,9 +589,9 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 							purgeSound.Play();
 						}
 
-						t++;
+						purgeIndex++;
 					}
-					t = 0;
+					purgeIndex = 0;
 				}
 			} else {
 			
