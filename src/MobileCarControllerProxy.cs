@@ -405,10 +405,10 @@ public class MobileCarControllerProxy : Photon.MonoBehaviour
 				dragToPoint = RaceTiming.Instance.stagedBeam.position.z;
 			}
 
-			float maxDistance = 1;
-			if(preStaged) maxDistance = 500;
+			float minRollForce = 1;
+			if(preStaged) minRollForce = 500;
 			float distToStaging = Mathf.Abs(Mathf.Abs(contactPoint.position.z) - Mathf.Abs (dragToPoint));
-			float rollForce = Mathf.Clamp(distToStaging * 180, maxDistance, 500000);
+			float rollForce = Mathf.Clamp(distToStaging * 180, minRollForce, 500000);
 			float revForce = (17 - distToStaging) * 200;
 						
 			if(carController.GetComponent<Rigidbody>().velocity.magnitude < 3f) {
