@@ -77,11 +77,11 @@ public class MouseRotate : MonoBehaviour
         Ray ray = UIController.Instance.uiCamera.ScreenPointToRay (Input.mousePosition);
         
         if (Physics.Raycast(ray, out hit, 100.0f)) {
-            Vector2 cameraHitDistance;
+            Vector2 pointerPosition;
             if(Input.touchCount>0) {
-                cameraHitDistance = Input.GetTouch(0).position;
+                pointerPosition = Input.GetTouch(0).position;
             } else {
-                cameraHitDistance = Input.mousePosition;
+                pointerPosition = Input.mousePosition;
             }
 
             if (hit.collider.gameObject.name == "Main") {
@@ -93,16 +93,16 @@ public class MouseRotate : MonoBehaviour
                     if (Input.touchCount == 1 || Input.GetMouseButton(0)) {
                         if (mainCollider) {
                             if (Input.GetMouseButton(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Moved)) {
-                                if (Vector2.Distance(startPosition, cameraHitDistance) < 200f) {
-                                    x = -((cameraHitDistance.x - startPosition.x) * 0.02f * xSpeed * distance * 0.02f);
-                                    y -= (cameraHitDistance.y - startPosition.y) * 0.02f * ySpeed * 0.02f;
+                                if (Vector2.Distance(startPosition, pointerPosition) < 200f) {
+                                    x = -((pointerPosition.x - startPosition.x) * 0.02f * xSpeed * distance * 0.02f);
+                                    y -= (pointerPosition.y - startPosition.y) * 0.02f * ySpeed * 0.02f;
 
-                                    startPosition = cameraHitDistance;
+                                    startPosition = pointerPosition;
                                     Move();
                                     return;
                                 }
                             }
-                            startPosition = cameraHitDistance;
+                            startPosition = pointerPosition;
                         }
                     } 
                 }
